@@ -1,0 +1,5 @@
+public enum EAlphaComponentType
+{
+    Graphic,
+    SpriteRenderer,
+}

@@ -1,0 +1,5 @@
+public enum EAudioType
+{
+    Bg,
+    Effect,
+}

@@ -1,0 +1,5 @@
+public enum ECountry
+{
+    China,
+    Foreign,
+}

@@ -1,0 +1,8 @@
+public enum EHttpResultCode
+{
+    None,
+
+    Success,
+    Failed,
+    NoInternet,
+}

@@ -1,0 +1,5 @@
+public enum EResourceLoadType
+{
+    Resources,
+    AssetBundle,
+}

@@ -1,0 +1,6 @@
+public enum ESceneType
+{
+    Launch,
+    City,
+    Battle,
+}

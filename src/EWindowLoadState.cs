@@ -1,0 +1,6 @@
+public enum EWindowLoadState
+{
+    None,
+    Loading,
+    Loaded,
+}

@@ -1,0 +1,5 @@
+public interface IBattleControl
+{
+    void GameOver();
+    void Release();
+}

@@ -1,0 +1,4 @@
+public interface ISocketWrapper
+{
+    void BlockReceiveMsg(bool isTrue);
+}

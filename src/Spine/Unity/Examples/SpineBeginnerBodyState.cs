@@ -1,0 +1,5 @@
+namespace Spine.Unity.Examples {
+	public enum SpineBeginnerBodyState {
+		Idle, Running, Jumping
+	}
+}
