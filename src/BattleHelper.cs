@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using ExcelJson;
-using TetrisModel;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using GameEvent;
 using TMPro;
-using DragonBones;
-using EventParams;
 
 public static class BattleHelper
 {

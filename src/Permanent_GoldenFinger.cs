@@ -6,7 +6,6 @@
  * data and stored values. The wipe then uses the Permanent_Tips dialog to ask for a restart, and
  * confirming quits the game.
  */
-using StarWarsBlockAttack;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -113,7 +113,7 @@ public static class TimeHelper
     /// <param name="time">时间</param>
     /// <param name="format">显示的格式: SS:00开始 MM_SS:00:00开始 HH_MM_SS:00:00:00 DD_HH_MM_SS:00:00:00:00 </param>
     /// <returns></returns>
-    public static string ConvertTimeToString(long time, TimeFormat timeFormat, bool isShowTimeWords, bool isShowZeroWhenSingle,bool isShowZeroWhenZero)
+    public static string ConvertTimeToString(long time, TimeFormat timeFormat, bool isShowTimeWords = false, bool isShowZeroWhenSingle = true,bool isShowZeroWhenZero = true)
     {
         long days = 0;
         long hours = 0;

@@ -12,7 +12,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Security.Cryptography;
-using STC;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;

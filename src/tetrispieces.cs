@@ -139,7 +139,7 @@ public class TetrisPieces : MonoBehaviour
         BattleSettings settings = BattleManager.getInstance().Settings;
         EBattleType battleType = BattleManager.getInstance().BattleType;
         Dictionary<int, int> dic = new Dictionary<int, int>();
-        if (battleType == EBattleType.Real)
+        if (battleType == EBattleType.Normal)
         {
             dic.Add(1, (int)settings.Weight_1);
             dic.Add(2, (int)settings.Weight_2);

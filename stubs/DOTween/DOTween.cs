@@ -1,0 +1,151 @@
+// Stands in for DOTween (DG.Tweening): DOTween.To/Sequence/Kill, DOVirtual and the tween runner.
+// The runner ticks the tweens each frame (scaled time, or unscaled after SetUpdate(true)).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening.Core
+{
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T pNewValue);
+
+    // The hidden runner, kept with DontDestroyOnLoad; made on the first tween, made again after a reset destroyed it.
+    public class DOTweenComponent : MonoBehaviour
+    {
+        void Update() => DOTween.TickAll(Time.deltaTime, Time.unscaledDeltaTime);
+        void OnDestroy() => DOTween.Forget(this);
+    }
+}
+
+namespace DG.Tweening
+{
+    using DG.Tweening.Core;
+
+    public static class DOTween
+    {
+        static readonly List<Tween> Tweens = new List<Tween>();
+        static DOTweenComponent _runner;
+
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
+            Add(new TweenerCore<float>(() => getter(), v => setter(v), endValue, duration,
+                (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
+
+        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration) =>
+            Add(new TweenerCore<Vector2>(() => getter(), v => setter(v), endValue, duration,
+                (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
+
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
+            Add(new TweenerCore<Vector3>(() => getter(), v => setter(v), endValue, duration,
+                (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
+
+        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
+            Add(new TweenerCore<Color>(() => getter(), v => setter(v), endValue, duration,
+                (a, b, k) => new Color(a.r + (b.r - a.r) * k, a.g + (b.g - a.g) * k, a.b + (b.b - a.b) * k, a.a + (b.a - a.a) * k),
+                (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a),
+                (a, b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a)));
+
+        public static Sequence Sequence() => Add(new Sequence());
+
+        // Kills the tweens whose target or id is the given object; returns how many.
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            int n = 0;
+            foreach (var t in Tweens.ToArray())
+                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
+            return n;
+        }
+
+        public static int KillAll(bool complete = false)
+        {
+            int n = 0;
+            foreach (var t in Tweens.ToArray()) if (t.active) { t.Kill(complete); n++; }
+            Tweens.Clear();
+            return n;
+        }
+
+        public static int CompleteAll()
+        {
+            int n = 0;
+            foreach (var t in Tweens.ToArray()) if (t.active && !t.completed) { t.Complete(); n++; }
+            return n;
+        }
+
+        public static bool IsTweening(object targetOrId)
+        {
+            foreach (var t in Tweens) if (t.IsPlaying() && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) return true;
+            return false;
+        }
+
+        public static int TotalPlayingTweens()
+        {
+            int n = 0;
+            foreach (var t in Tweens) if (t.IsPlaying()) n++;
+            return n;
+        }
+
+        internal static T Add<T>(T t) where T : Tween
+        {
+            if (_runner == null)
+            {
+                Tweens.Clear(); // tweens of a stand-in that was reset are gone with their runner
+                var go = new GameObject("[DOTween]");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                _runner = go.AddComponent<DOTweenComponent>();
+            }
+            Tweens.Add(t);
+            return t;
+        }
+
+        // A tween put into a sequence is ticked by the sequence, not by the runner.
+        internal static void Nest(Tween t, Sequence parent)
+        {
+            Tweens.Remove(t);
+            t.sequenceParent = parent;
+        }
+
+        internal static void Forget(DOTweenComponent runner)
+        {
+            if (runner != _runner) return;
+            Tweens.Clear();
+            _runner = null;
+        }
+
+        internal static void TickAll(float dt, float unscaledDt)
+        {
+            foreach (var t in Tweens.ToArray())
+            {
+                if (!t.active) continue;
+                if (t.target is UnityEngine.Object o && o == null) { t.active = false; continue; } // target destroyed
+                try { t.Tick(t.isIndependentUpdate ? unscaledDt : dt); }
+                catch (Exception e)
+                {
+                    // As DOTween's safe mode: a tween whose target is gone or whose callback throws is killed with a warning.
+                    Debug.LogWarning("DOTween: a tween was killed after an error: " + e);
+                    t.active = false;
+                }
+            }
+            Tweens.RemoveAll(t => !t.active);
+        }
+    }
+
+    public static class DOVirtual
+    {
+        // As DOTween: ignores Time.timeScale unless told otherwise.
+        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+        {
+            var s = DOTween.Sequence();
+            s.AppendInterval(delay);
+            s.onStepComplete = callback;
+            s.isIndependentUpdate = ignoreTimeScale;
+            return s;
+        }
+
+        public static Tweener Float(float from, float to, float duration, Action<float> onVirtualUpdate)
+        {
+            float v = from;
+            var t = DOTween.To(() => v, x => v = x, to, duration);
+            t.onUpdate = () => onVirtualUpdate(v);
+            return t;
+        }
+    }
+}

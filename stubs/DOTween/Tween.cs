@@ -1,0 +1,226 @@
+// Stands in for DOTween (DG.Tweening): Tween, Tweener, Sequence, callbacks and enums.
+// Tweens really interpolate over frames, ticked by DOTweenComponent (DOTween.cs).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum UpdateType { Normal, Late, Fixed, Manual }
+
+    public abstract class Tween
+    {
+        public TweenCallback onUpdate, onComplete, onKill, onStart, onPlay, onStepComplete;
+        public object target;
+        public object id;
+        public float timeScale = 1f;
+
+        internal float delay;
+        internal float duration;
+        internal int loops = 1;
+        internal LoopType loopType = LoopType.Restart;
+        internal Ease ease = Ease.OutQuad;
+        internal bool isIndependentUpdate, autoKill = true, isRelative;
+        internal bool active = true, playing = true, started, completed;
+        internal Sequence sequenceParent;
+        float _delayElapsed, _elapsed;
+
+        // The whole length after the delay: -1 for endless loops.
+        internal float FullDuration => loops < 0 ? -1f : duration * loops;
+
+        public bool IsActive() => active;
+        public bool IsPlaying() => active && playing && !completed;
+        public bool IsComplete() => completed;
+        public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : duration;
+        public float Elapsed(bool includeLoops = true) => includeLoops || duration <= 0 ? _elapsed : _elapsed % duration;
+
+        public void Play() { if (active && !playing) { playing = true; onPlay?.Invoke(); } }
+        public void Pause() => playing = false;
+        public void TogglePause() { if (playing) Pause(); else Play(); }
+
+        public void Kill(bool complete = false)
+        {
+            if (!active) return;
+            if (complete) Complete();
+            if (!active) return;
+            active = false;
+            onKill?.Invoke();
+        }
+
+        // Goes to the end at once, firing the callbacks still due.
+        public void Complete()
+        {
+            if (!active || completed || loops < 0) return;
+            _delayElapsed = delay;
+            Goto(FullDuration);
+        }
+
+        // One frame of the runner (or of a parent sequence).
+        internal void Tick(float dt)
+        {
+            if (!active || !playing || completed) return;
+            dt *= timeScale;
+            if (_delayElapsed < delay)
+            {
+                _delayElapsed += dt;
+                if (_delayElapsed < delay) return;
+                dt = _delayElapsed - delay;
+            }
+            Goto(_elapsed + dt);
+        }
+
+        // Moves to time t after the delay, applying values and firing callbacks.
+        internal void Goto(float t)
+        {
+            if (!active || completed) return;
+            float full = FullDuration;
+            if (full >= 0 && t > full) t = full;
+            if (t < 0) t = 0;
+            if (!started)
+            {
+                started = true;
+                Startup();
+                onStart?.Invoke();
+            }
+            int prevLoop = duration > 0 ? (int)(_elapsed / duration) : 0;
+            _elapsed = t;
+            bool done = full >= 0 && t >= full;
+            int loop = duration > 0 ? (int)(t / duration) : 0;
+            float pos = duration > 0 ? t - loop * duration : duration;
+            if (done) { loop = Math.Max(0, loops - 1); pos = duration; }
+            ApplyAt(pos, loop);
+            onUpdate?.Invoke();
+            if (!active) return;
+            int stepsDone = done ? loops - prevLoop : loop - prevLoop;
+            for (int i = 0; i < stepsDone && active; i++) onStepComplete?.Invoke();
+            if (done && active)
+            {
+                completed = true;
+                onComplete?.Invoke();
+                if (autoKill && sequenceParent == null) Kill();
+            }
+        }
+
+        internal abstract void Startup();
+        // pos: time within the current loop (0..duration); loop: its index.
+        internal abstract void ApplyAt(float pos, int loop);
+    }
+
+    public abstract class Tweener : Tween { }
+
+    // A tween of one value of type T between the getter's value at startup and the end value.
+    public sealed class TweenerCore<T> : Tweener
+    {
+        readonly Func<T> _getter;
+        readonly Action<T> _setter;
+        readonly Func<T, T, float, T> _lerp;
+        readonly Func<T, T, T> _add, _sub;
+        T _endValue, _start, _end;
+
+        internal TweenerCore(Func<T> getter, Action<T> setter, T endValue, float duration,
+            Func<T, T, float, T> lerp, Func<T, T, T> add, Func<T, T, T> sub)
+        {
+            _getter = getter; _setter = setter; _endValue = endValue; this.duration = duration;
+            _lerp = lerp; _add = add; _sub = sub;
+        }
+
+        internal override void Startup()
+        {
+            _start = _getter();
+            _end = isRelative ? _add(_start, _endValue) : _endValue;
+        }
+
+        internal override void ApplyAt(float pos, int loop)
+        {
+            float k = duration > 0 ? pos / duration : 1f;
+            T from = _start, to = _end;
+            if (loopType == LoopType.Yoyo && loop % 2 == 1) { from = _end; to = _start; }
+            if (loopType == LoopType.Incremental && loop > 0)
+            {
+                var change = _sub(_end, _start);
+                for (int i = 0; i < loop; i++) { from = _add(from, change); to = _add(to, change); }
+            }
+            _setter(_lerp(from, to, EaseManager.Evaluate(ease, k)));
+        }
+    }
+
+    // Tweens, intervals and callbacks placed on one timeline.
+    public sealed class Sequence : Tween
+    {
+        readonly List<KeyValuePair<float, Tween>> _tweens = new List<KeyValuePair<float, Tween>>();
+        readonly List<KeyValuePair<float, TweenCallback>> _callbacks = new List<KeyValuePair<float, TweenCallback>>();
+        float _lastStart, _pos = -1f;
+
+        internal Sequence() { ease = Ease.Linear; }
+
+        public Sequence Append(Tween t) => Insert(duration, t);
+        public Sequence Join(Tween t) => Insert(_lastStart, t);
+        public Sequence Prepend(Tween t)
+        {
+            float d = Math.Max(0, t.FullDuration) + t.delay;
+            Shift(d);
+            return Insert(0, t);
+        }
+
+        public Sequence Insert(float atPosition, Tween t)
+        {
+            DOTween.Nest(t, this);
+            _tweens.Add(new KeyValuePair<float, Tween>(atPosition, t));
+            _lastStart = atPosition;
+            duration = Math.Max(duration, atPosition + t.delay + Math.Max(0, t.FullDuration));
+            return this;
+        }
+
+        public Sequence AppendInterval(float interval) { duration += interval; return this; }
+        public Sequence PrependInterval(float interval) { Shift(interval); return this; }
+        public Sequence AppendCallback(TweenCallback callback) => InsertCallback(duration, callback);
+        public Sequence PrependCallback(TweenCallback callback) => InsertCallback(0, callback);
+        public Sequence InsertCallback(float atPosition, TweenCallback callback)
+        {
+            _callbacks.Add(new KeyValuePair<float, TweenCallback>(atPosition, callback));
+            duration = Math.Max(duration, atPosition);
+            return this;
+        }
+
+        void Shift(float d)
+        {
+            for (int i = 0; i < _tweens.Count; i++) _tweens[i] = new KeyValuePair<float, Tween>(_tweens[i].Key + d, _tweens[i].Value);
+            for (int i = 0; i < _callbacks.Count; i++) _callbacks[i] = new KeyValuePair<float, TweenCallback>(_callbacks[i].Key + d, _callbacks[i].Value);
+            duration += d;
+        }
+
+        internal override void Startup() { }
+
+        internal override void ApplyAt(float pos, int loop)
+        {
+            if (pos < _pos) // a new loop (Restart): the nested tweens start over
+            {
+                foreach (var kv in _tweens) kv.Value.ResetForLoop();
+                _pos = -1f;
+            }
+            foreach (var kv in _tweens.ToArray())
+                if (pos >= kv.Key) kv.Value.TickTo(pos - kv.Key);
+            foreach (var kv in _callbacks.ToArray())
+                if (kv.Key > _pos && kv.Key <= pos && active) kv.Value?.Invoke();
+            _pos = pos;
+        }
+    }
+
+    static class TweenNesting
+    {
+        // A nested tween follows its sequence's clock: its delay first, then its own timeline.
+        internal static void TickTo(this Tween t, float local)
+        {
+            if (!t.active || t.completed) return;
+            t.Goto(Math.Max(0, local - t.delay));
+        }
+
+        internal static void ResetForLoop(this Tween t)
+        {
+            t.completed = false;
+            t.Goto(0);
+        }
+    }
+}

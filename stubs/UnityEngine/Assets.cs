@@ -1,0 +1,148 @@
+// Stand-in for Unity's API: the asset types Resources returns: TextAsset, Texture, Texture2D, Sprite, AudioClip,
+// RuntimeAnimatorController and AnimationClip (art and sound are blank placeholders; see Resources.cs for the kinds).
+using System;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
+
+        /// <summary>The file read as UTF-8 (a byte order mark is dropped).</summary>
+        public string text
+        {
+            get
+            {
+                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+            }
+        }
+        public byte[] bytes => (byte[])m_Bytes.Clone();
+        public long dataSize => m_Bytes.Length;
+        public override string ToString() => text;
+    }
+
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "UnityWhite" };
+        public void Apply() { }
+        public bool LoadImage(byte[] data)
+        {
+            var size = ImageSize(data);
+            if (size == null) return false;
+            width = size.Value.w;
+            height = size.Value.h;
+            return true;
+        }
+
+        /// <summary>The size from a PNG header; null for other data.</summary>
+        internal static (int w, int h)? ImageSize(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return null;
+            int w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            int h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return (w, h);
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; internal set; }
+        public Rect rect { get; internal set; }
+        public Rect textureRect => rect;
+        public Vector2 pivot { get; internal set; }
+        public float pixelsPerUnit { get; internal set; } = 100f;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; } = 1f;
+        public int frequency { get; internal set; } = 44100;
+        public int channels { get; internal set; } = 1;
+        public int samples => (int)(length * frequency);
+        public bool LoadAudioData() => true;
+
+        /// <summary>A clip named after the file; its length from a WAV header, else 1 s.</summary>
+        internal static AudioClip FromFile(string name, byte[] data)
+        {
+            var clip = new AudioClip { name = name };
+            try
+            {
+                if (data.Length < 12 || Encoding.ASCII.GetString(data, 0, 4) != "RIFF" || Encoding.ASCII.GetString(data, 8, 4) != "WAVE") return clip;
+                int rate = 0, ch = 0, bits = 0, pos = 12;
+                while (pos + 8 <= data.Length)
+                {
+                    string id = Encoding.ASCII.GetString(data, pos, 4);
+                    int size = BitConverter.ToInt32(data, pos + 4);
+                    if (id == "fmt " && pos + 24 <= data.Length)
+                    {
+                        ch = BitConverter.ToInt16(data, pos + 10);
+                        rate = BitConverter.ToInt32(data, pos + 12);
+                        bits = BitConverter.ToInt16(data, pos + 22);
+                    }
+                    else if (id == "data" && rate > 0 && ch > 0 && bits > 0)
+                    {
+                        clip.frequency = rate;
+                        clip.channels = ch;
+                        clip.length = (float)size / (rate * ch * (bits / 8));
+                        break;
+                    }
+                    pos += 8 + size + (size & 1);
+                }
+            }
+            catch (ArgumentException) { }
+            return clip;
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; internal set; } = 1f;
+        public float frameRate { get; set; } = 60f;
+        public bool isLooping { get; internal set; }
+    }
+
+    /// <summary>From a .controller text file: one state (clip) a line, `StateName [lengthSeconds]` (default 1 s).</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        internal AnimationClip[] m_Clips = new AnimationClip[0];
+        public AnimationClip[] animationClips => m_Clips;
+
+        internal static RuntimeAnimatorController FromText(string name, string text)
+        {
+            var clips = new System.Collections.Generic.List<AnimationClip>();
+            foreach (var raw in text.Split('\n'))
+            {
+                var line = raw.Trim();
+                if (line.Length == 0 || line[0] == '#') continue;
+                var parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                float length = 1f;
+                if (parts.Length > 1) float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out length);
+                clips.Add(new AnimationClip { name = parts[0], length = length });
+            }
+            return new RuntimeAnimatorController { name = name, m_Clips = clips.ToArray() };
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// Stands in for UnityEngine.AudioSource and AudioListener: no sound; what it plays is reported in StandIn.Driver.PlayedSounds.
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool mute;
+        public bool playOnAwake = true;
+        public float time;
+        bool _playing, _paused;
+        float _startTime;
+
+        // Playing until the clip's length has passed (scaled time), or for ever when looping.
+        public bool isPlaying => _playing && !_paused && clip != null &&
+                                 (loop || Time.time - _startTime < clip.length);
+
+        public void Play()
+        {
+            if (clip == null) return;
+            _playing = true; _paused = false; _startTime = Time.time; time = 0;
+            StandIn.Driver.PlayedSounds.Add(clip.name);
+        }
+
+        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
+        {
+            if (oneShot != null) StandIn.Driver.PlayedSounds.Add(oneShot.name);
+        }
+
+        public void Stop() { _playing = false; _paused = false; time = 0; }
+        public void Pause() => _paused = true;
+        public void UnPause() => _paused = false;
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1f;
+        public static bool pause;
+    }
+}

@@ -1,0 +1,144 @@
+// Stands in for UnityEngine.Collider2D, BoxCollider2D, PolygonCollider2D, EdgeCollider2D, Collision2D and Physics2D.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+        public float density = 1f;
+
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var rb = t.GetComponent<Rigidbody2D>();
+                    if (rb != null) return rb;
+                }
+                return null;
+            }
+        }
+
+        // Half the collider's extent in world units, for Physics2D's overlap test.
+        internal virtual float HalfExtent => 0f;
+
+        internal static float MaxAbsScale(Transform t)
+        {
+            var s = t.lossyScale;
+            return Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        public float edgeRadius;
+        internal override float HalfExtent => Mathf.Max(size.x, size.y) / 2f * MaxAbsScale(transform) + edgeRadius;
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+        internal override float HalfExtent => radius * MaxAbsScale(transform);
+    }
+
+    public class PolygonCollider2D : Collider2D
+    {
+        List<Vector2[]> _paths = new List<Vector2[]>
+        {
+            new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) }
+        };
+
+        public Vector2[] points
+        {
+            get => _paths.Count > 0 ? _paths[0] : new Vector2[0];
+            set { if (_paths.Count == 0) _paths.Add(value); else _paths[0] = value; }
+        }
+
+        public int pathCount
+        {
+            get => _paths.Count;
+            set
+            {
+                while (_paths.Count > value) _paths.RemoveAt(_paths.Count - 1);
+                while (_paths.Count < value) _paths.Add(new Vector2[0]);
+            }
+        }
+
+        public Vector2[] GetPath(int index) => _paths[index];
+        public void SetPath(int index, Vector2[] path) { if (index >= _paths.Count) pathCount = index + 1; _paths[index] = path; }
+
+        internal override float HalfExtent
+        {
+            get
+            {
+                float r = 0;
+                foreach (var path in _paths) foreach (var p in path) r = Mathf.Max(r, p.magnitude);
+                return r * MaxAbsScale(transform);
+            }
+        }
+
+        protected internal override void OnStandInCloned() => _paths = new List<Vector2[]>(_paths);
+    }
+
+    public class EdgeCollider2D : Collider2D
+    {
+        public Vector2[] points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
+        public float edgeRadius;
+        public int pointCount => points.Length;
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point;
+        public Vector2 normal;
+        public Collider2D collider;
+        public Collider2D otherCollider;
+    }
+
+    // What one side of a contact sees: gameObject/collider/rigidbody are the other side's.
+    public class Collision2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get; internal set; }
+        public Rigidbody2D otherRigidbody { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+        public ContactPoint2D[] contacts { get; internal set; } = new ContactPoint2D[0];
+        internal GameObject fallbackGameObject;
+        // As Unity: the other body's object, else the other collider's.
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : fallbackGameObject;
+        public Transform transform => gameObject != null ? gameObject.transform : null;
+        public int contactCount => contacts.Length;
+    }
+
+    public static class Physics2D
+    {
+        public static Vector2 gravity = new Vector2(0f, -9.81f);
+
+        // Answers from collider positions: each enabled collider on an active object whose position
+        // (plus offset) lies within radius + its half extent.
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1)
+        {
+            var result = new List<Collider2D>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+            {
+                if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                var p = c.transform.position;
+                var center = new Vector2(p.x + c.offset.x, p.y + c.offset.y);
+                if (Vector2.Distance(center, point) <= radius + c.HalfExtent) result.Add(c);
+            }
+            return result.ToArray();
+        }
+
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = -1)
+        {
+            var all = OverlapCircleAll(point, radius, layerMask);
+            return all.Length > 0 ? all[0] : null;
+        }
+    }
+}

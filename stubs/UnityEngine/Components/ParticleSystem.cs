@@ -1,0 +1,67 @@
+// Stands in for UnityEngine.ParticleSystem: keeps its timing values and play state (no particles).
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        // Settable from object lists: ParticleSystem(duration=1; loop=false; startLifetime=2).
+        public float duration = 5f;
+        public bool loop = true;
+        public float startLifetime = 5f;
+        public float startDelay;
+        public float simulationSpeed = 1f;
+        public bool emissionEnabled = true;
+
+        bool _playing;
+        float _startTime;
+
+        public MainModule main => new MainModule(this);
+        public EmissionModule emission => new EmissionModule(this);
+
+        // Playing until its delay plus the longer of duration and lifetime has passed (unless looping).
+        public bool isPlaying => _playing && (loop || Time.time - _startTime < startDelay + Mathf.Max(duration, startLifetime));
+        public bool isStopped => !isPlaying;
+
+        public void Play() => Play(true);
+        public void Play(bool withChildren) => Each(withChildren, p => { p._playing = true; p._startTime = Time.time; });
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren) => Each(withChildren, p => p._playing = false);
+        public void Clear() => Clear(true);
+        public void Clear(bool withChildren) { }
+        public void Pause() => Stop(true);
+
+        void Each(bool withChildren, System.Action<ParticleSystem> act)
+        {
+            if (!withChildren) { act(this); return; }
+            foreach (var p in GetComponentsInChildren<ParticleSystem>()) act(p);
+        }
+
+        public struct MinMaxCurve
+        {
+            public float constant, constantMin, constantMax;
+            public MinMaxCurve(float c) { constant = constantMin = constantMax = c; }
+            public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem _p;
+            internal MainModule(ParticleSystem p) { _p = p; }
+            public float duration { get => _p.duration; set => _p.duration = value; }
+            public bool loop { get => _p.loop; set => _p.loop = value; }
+            public MinMaxCurve startLifetime { get => new MinMaxCurve(_p.startLifetime); set => _p.startLifetime = value.constantMax; }
+            public float startLifetimeMultiplier { get => _p.startLifetime; set => _p.startLifetime = value; }
+            public MinMaxCurve startDelay { get => new MinMaxCurve(_p.startDelay); set => _p.startDelay = value.constantMax; }
+            public float startDelayMultiplier { get => _p.startDelay; set => _p.startDelay = value; }
+            public float simulationSpeed { get => _p.simulationSpeed; set => _p.simulationSpeed = value; }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem _p;
+            internal EmissionModule(ParticleSystem p) { _p = p; }
+            public bool enabled { get => _p.emissionEnabled; set => _p.emissionEnabled = value; }
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer { }
+}

@@ -1,0 +1,139 @@
+// Stand-in for Unity's API: Coroutine, YieldInstruction, WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame,
+// WaitUntil, WaitWhile, CustomYieldInstruction, AsyncOperation and ResourceRequest.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using StandIn;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    /// <summary>A running coroutine (engine state only; see Scheduler.cs).</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Routine;
+        internal string m_MethodName;
+        internal bool m_Done;
+        internal object m_Wait;                 // what the routine last yielded
+        internal int m_ResumeFrame;             // earliest frame to resume
+        internal double m_ResumeTime;           // for WaitForSeconds (scaled time)
+        internal Coroutine m_Child;             // nested coroutine waited on
+        internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
+        internal Coroutine() { }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    /// <summary>Yielded from a coroutine: resumed on the first frame where keepWaiting is false.</summary>
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        double m_Until;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+            m_Until = Time.s_UnscaledTime + time;
+        }
+        public override bool keepWaiting => Time.s_UnscaledTime + 1e-5 < m_Until;
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => !m_Predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => m_Predicate();
+    }
+
+    /// <summary>
+    /// An operation finishing over frames. The engine calls Tick() once a frame (at the frame's start) on operations
+    /// passed to Scheduler.Track until it returns true; Complete() marks it done and raises completed.
+    /// Subclasses may instead override isDone/progress (coroutines poll isDone each frame).
+    /// </summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool m_IsDone;
+        internal float m_Progress;
+        Action<AsyncOperation> m_Completed;
+
+        public AsyncOperation() { }
+
+        public virtual bool isDone => m_IsDone;
+        public virtual float progress => m_IsDone ? 1f : m_Progress;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+
+        /// <summary>Raised when done; a handler added after that is called at once, as in Unity.</summary>
+        public event Action<AsyncOperation> completed
+        {
+            add { if (isDone) value?.Invoke(this); else m_Completed += value; }
+            remove { m_Completed -= value; }
+        }
+
+        /// <summary>Called once a frame while tracked; return true when finished.</summary>
+        internal virtual bool Tick() { Complete(); return true; }
+
+        internal void Complete()
+        {
+            if (m_IsDone) return;
+            m_IsDone = true;
+            m_Progress = 1f;
+            var handlers = m_Completed;
+            m_Completed = null;
+            if (handlers == null) return;
+            try { handlers(this); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+    }
+
+    /// <summary>Resources.LoadAsync: the asset is loaded on the next frame (reading asset earlier loads it at once).</summary>
+    public class ResourceRequest : AsyncOperation
+    {
+        internal string m_Path;
+        internal Type m_Type;
+        Object m_Asset;
+        bool m_Loaded;
+
+        public Object asset
+        {
+            get { Load(); return m_Asset; }
+        }
+
+        void Load()
+        {
+            if (m_Loaded) return;
+            m_Loaded = true;
+            m_Asset = Resources.Load(m_Path, m_Type);
+        }
+
+        internal override bool Tick()
+        {
+            Load();
+            Complete();
+            return true;
+        }
+    }
+}
