@@ -17,6 +17,8 @@ static class Game
     // The same user starts the game again.
     public static void Restart()
     {
+        // A battle left running by an earlier test is left the way Home leaves it; the process outlives the game here.
+        BattleManager.getInstance()?.QuitGame();
         Driver.Start();
         Driver.Run(3);
     }
