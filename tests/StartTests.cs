@@ -34,6 +34,13 @@ public class StartTests
         Game.Click("Page_Building/SafePanel/TopLeft/Btn_Back");
         Assert.Equal("Page_City", Game.Top);
 
+        Game.Click("Btn_Auto");
+        Assert.Equal("Page_Auto", Game.Top);
+        Assert.Equal("50", Game.Text("Txt_Value_1"));
+        Assert.Equal("0", Game.Text("Page_Auto/SafePanel/Top/Image/Txt_Best"));
+        Game.Click("Page_Auto/SafePanel/Top/TopLeft/Btn_Back");
+        Assert.Equal("Page_City", Game.Top);
+
         Game.Click("Btn_FunnyBtns");
         Assert.Equal("Page_FunnyBtns", Game.Top);
         Assert.Equal("您已经支持我们0次了！", Game.Text("Txt_AdsCount"));
