@@ -169,7 +169,7 @@ public class AssetBundleLoader : BaseResourceLoader
                 return false;
             }
 
-            AssetBundle bundle = GetBundle(GetBundleName(path.Substring(0, Math.Max(0, path.LastIndexOf('/')))));
+            AssetBundle bundle = GetBundle(GetBundleNameOfPath(path));
             if (bundle == null)
             {
                 return false;
@@ -191,6 +191,12 @@ public class AssetBundleLoader : BaseResourceLoader
     private static string GetBundleName(string folder)
     {
         return folder.Trim('/').Replace('/', '_').ToLower();
+    }
+
+    //资源路径 -> 所在的AssetBundle名
+    private static string GetBundleNameOfPath(string path)
+    {
+        return GetBundleName(path.Substring(0, Math.Max(0, path.LastIndexOf('/'))));
     }
 
     private AssetBundle GetBundle(string bundleName)
@@ -217,6 +223,25 @@ public class AssetBundleLoader : BaseResourceLoader
 
         _bundleDic[bundleName] = bundle;
         return bundle;
+    }
+
+    //卸载没有已加载资源的AssetBundle(它给出的对象仍然有效)
+    protected override void OnGroupReleased()
+    {
+        HashSet<string> keptBundles = new HashSet<string>();
+        foreach (CachedAssetInfo info in GetCachedAssetInfoListWithCondition(item => item.LoadState != AssetLoadState.None))
+        {
+            keptBundles.Add(GetBundleNameOfPath(_assetName2pathDic[info.Name]));
+        }
+
+        foreach (string bundleName in new List<string>(_bundleDic.Keys))
+        {
+            if (!keptBundles.Contains(bundleName))
+            {
+                _bundleDic[bundleName].Unload(false);
+                _bundleDic.Remove(bundleName);
+            }
+        }
     }
 
     private void OnDestroy()

@@ -180,7 +180,13 @@ public abstract class BaseResourceLoader : MonoBehaviour
             info.Unload();
         }
 
+        OnGroupReleased();
         LogUtil.Log("释放资源组:" + groupName);
+    }
+
+    //释放组之后，子类可以再卸载不再需要的容器(如AssetBundle)
+    protected virtual void OnGroupReleased()
+    {
     }
 
     #endregion

@@ -160,6 +160,9 @@ public static class FileHelper
     public static string ReadStringFromFileRuntime(string path, bool decode = false)
     {
         byte[] bytes = ReadBytesFromFileRuntime(path,decode);
+        if (bytes == null) {
+            return null;
+        }
         return System.Text.Encoding.UTF8.GetString(bytes,0,bytes.Length);
 
     }
