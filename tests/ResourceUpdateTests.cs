@@ -39,7 +39,7 @@ public class ResourceUpdateTests
         public void Config(params (string name, string hash)[] bundles) => File.WriteAllText(Path.Combine(Root, "ABConfig.json"),
             "{\"BundleInfoList\":{" + string.Join(",", bundles.Select(b => $"\"{b.name}\":{{\"bundleName\":\"{b.name}\",\"hash\":\"{b.hash}\"}}")) + "}}");
 
-        public void Dispose() => _listener.Close();
+        public void Dispose() { _listener.Close(); Directory.Delete(Root, true); }
     }
 
     [Fact]
