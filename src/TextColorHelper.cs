@@ -67,7 +67,7 @@ static Color32[] buttonColorList = {
         {
             //暗文字
             int length = (index - 100) / 10 * 2;
-            if ((index % 2 == 0))
+            if ((index % 2 == 0) && length > 0)
             {
                 length--;
             }
