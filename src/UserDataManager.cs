@@ -119,7 +119,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         LogUtil.Log("新建用户数据");
         this.UserData = new UserData();
         this.UserData.SetDefaultData();
-        this.UserData.UserId = userId;
+        this.UserData.UserId = string.IsNullOrEmpty(userId) ? this.UserData.UserId : userId;
         MessageDispatcher.SendMessage("CREATE_NEW_USER_DATA");
         _userDataDirty = true;
     }
