@@ -39,6 +39,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         SingletonBehaviour<ResourceManager>.instance.Init(delegate
         {
             CreateAutoCreateObjects(typeof(AutoCreateAfterResourcesInitAttribute));
+            Permanent_GoldenFinger.instance.Show();
             ShowSplash();
         });
     }

@@ -33,10 +33,13 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
     public MyButton Btn_PassedLevelStarMax;
     public InputField Ipt_BattleBgm;
     public MyButton Btn_AllOnece;
+    public MyButton Btn_QuadraClick;
 
     #endregion
 
     #region 字段
+    private int _clickCount;
+    private float _lastClickTime;
     #endregion
 
     #region 方法
@@ -74,6 +77,14 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
 
         Ipt_BattleBgm.onEndEdit.AddListener(value =>
         {
+        });
+
+        // Four clicks, each within 0.5 s of the one before, make the quadruple click.
+        Btn_QuadraClick.onClick.AddListener(() =>
+        {
+            _clickCount = Time.unscaledTime - _lastClickTime < 0.5f ? _clickCount + 1 : 1;
+            _lastClickTime = Time.unscaledTime;
+            if (_clickCount % 4 == 0) OnQuadraClick();
         });
 
 
@@ -178,6 +189,7 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
         Btn_PassedLevelStarMax = transform.Find("Tran_Content/Items/Grid/Btn_PassedLevelStarMax").GetComponent<MyButton>();
         Ipt_BattleBgm = transform.Find("Tran_Content/Items/Grid/param/Ipt_BattleBgm").GetComponent<InputField>();
         Btn_AllOnece = transform.Find("Tran_Content/Items/Grid/Btn_AllOnece").GetComponent<MyButton>();
+        Btn_QuadraClick = transform.Find("Btn_QuadraClick").GetComponent<MyButton>();
 
         OnLoadedUIObj();
     }
@@ -207,6 +219,7 @@ public class Permanent_GoldenFinger : SingletonWindow<Permanent_GoldenFinger>, I
         Btn_PassedLevelStarMax = null;
         Ipt_BattleBgm = null;
         Btn_AllOnece = null;
+        Btn_QuadraClick = null;
     }
     #endregion
     #endregion
