@@ -22,8 +22,11 @@ public class SaveAndDialogTests
         Driver.Run(1);
         Assert.Contains("\"UserName\": \"Ann\"", SavedFile());
 
+        // A change within the last second is written on quit, over the longer text before it.
+        Profile.UserName = "A";
+        SingletonBehaviour<UserDataManager>.instance.SetUserDataDirty();
         Game.Restart();
-        Assert.Equal("Ann", Profile.UserName);
+        Assert.Equal("A", Profile.UserName);
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, Profile.UserId);
         Assert.Empty(Driver.Errors);
     }
@@ -81,13 +84,12 @@ public class SaveAndDialogTests
         Assert.Equal("关闭", Game.Text("Txt_Close"));
         Assert.True(Driver.Set("Ipt_ChangeTempDeviceId", "dev-7"));
         Assert.Equal("dev-7", MemoryHelper.GetTempDeviceId());
-        Game.Click("Permanent_GoldenFinger/Btn_Close");
-        Assert.Equal("打开", Game.Text("Txt_Close"));
-        Assert.Null(Game.Shown("Ipt_ChangeTempDeviceId"));
         ClickTimes("Btn_QuadraClick", 4);
         Assert.Null(Game.Shown("Txt_Close"));
+        Assert.Null(Game.Shown("Ipt_ChangeTempDeviceId"));
 
         ClickTimes("Btn_QuadraClick", 4);
+        Assert.Equal("打开", Game.Text("Txt_Close"));
         Game.Click("Permanent_GoldenFinger/Btn_Close");
         Game.Click("Btn_FunnyBtns");
         Game.Click("Btn_Support");
@@ -153,10 +155,19 @@ public class SaveAndDialogTests
         Assert.Equal(1, Game.Number("Sld_Progress"));
 
         loading.Show();
+        Driver.Run(0.6f);
+        loading.Show();
+        loading.HandleLoadingComplete = () => done++;
+        Driver.Run(0.6f);
+        Assert.Equal(1, done);
+        Driver.Run(0.5f);
+        Assert.Equal(2, done);
+
+        loading.Show();
         loading.HandleLoadingComplete = () => done++;
         loading.Close();
         Driver.Run(1.5f);
-        Assert.Equal(1, done);
+        Assert.Equal(2, done);
     }
 
     [Fact]
