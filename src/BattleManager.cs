@@ -165,6 +165,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
         _battleCamera.transform.position = _battleCameraOriginPos;
         RebornTimes = 0;
         MultiplyLeftTime = 0;
+        ArchieveData = null;
     }
 
     private void LoadControl()
@@ -1104,7 +1105,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
         }
 
         data.Datas = list;
-        data.GameTime = ArchieveData == null ? 0 : ArchieveData.GameTime + 1;
+        data.GameTime = ArchieveData == null ? 1 : ArchieveData.GameTime + 1;
         data.RebornTimes = RebornTimes;
         ArchieveData = data;
         DoPatternMaxInfoChangeCheck();
