@@ -1,4 +1,5 @@
 // Normal mode, from the city's start button to the end of the game, played as the player does.
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -17,6 +18,8 @@ public class NormalModeTests
         Game.Click("Btn_StartGame", 3);
         Assert.Equal("Page_Battle", Game.Top);
     }
+
+    static string Line(string part) => Driver.Screen().Split('\n').Single(l => l.Contains(part));
 
     // The player puts the current piece where it fell to and reports its contact with the floor.
     static TetrisPieces Land(float x, float y)
@@ -53,7 +56,7 @@ public class NormalModeTests
         var points = piece.GetComponent<PolygonCollider2D>().points;
         Assert.True(points.Length >= 4);
         Assert.Equal(points.Length + 1, piece.GetComponent<LineRenderer>().positionCount);
-        Assert.Contains("pos=(3.60, 17.60)", Driver.Screen().Split('\n').Single(l => l.Contains("--1:")));
+        Assert.Contains("pos=(3.60, 17.60)", Line("--1:"));
         Assert.Equal("0", Game.Text("Txt_Score"));
         Assert.Equal("1", Game.Text("Txt_Progress_1"));
         Assert.Equal("2", Game.Text("Txt_Progress_2"));
@@ -72,6 +75,55 @@ public class NormalModeTests
         Drag(0, -150);
         Assert.True(Bm.CurrentTetrisPieces.IsSpeedUp);
         Assert.Equal(new Vector2(0, -100), body.velocity);
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void LandingMarksThePieceAndTheNextOneFollowsAfterTheInterval()
+    {
+        StartBattle();
+        var first = Land(0, 2);
+        Assert.True(first.IsCollided);
+        Driver.Run(1.5f);
+        Assert.Same(first, Bm.CurrentTetrisPieces);
+        Driver.Run(0.2f);
+        var second = Bm.CurrentTetrisPieces;
+        Assert.Equal("Tetris_O--1", Name(second));
+        Assert.Equal(new Vector2(0, 15.5f), second.GetRigidbody().position);
+        Assert.Equal(Vector3.one, second.transform.localScale);
+        Assert.Contains("pos=(3.60, 17.60)", Line("--2:"));
+        Assert.True(Driver.Collide(Name(second), Name(first)));
+        Assert.True(second.IsCollided);
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void SameNumbersFromTwoPiecesMergeIntoTwiceTheNumberAndScore()
+    {
+        StartBattle();
+        var first = Land(0, 2);
+        Driver.Run(1.7f);
+        var second = Bm.CurrentTetrisPieces;
+        var other = (from a in first.TetrisBlocks from b in second.TetrisBlocks where a.Number != b.Number select (a, b)).First();
+        Assert.True(Driver.Collide(Name(other.a), Name(other.b)));
+        Assert.True(second.IsCollided);
+        Assert.Same(second, other.b.ParentPieces);
+        Assert.Equal("0", Game.Text("Txt_Score"));
+        var pair = (from a in first.TetrisBlocks from b in second.TetrisBlocks where a.Number == b.Number select (a, b)).First();
+        int number = pair.a.Number;
+        var middle = (pair.a.transform.position + pair.b.transform.position) / 2;
+        Assert.True(Driver.Collide(Name(pair.a), Name(pair.b)));
+        Assert.Null(pair.a.ParentPieces);
+        Assert.DoesNotContain(pair.b, second.TetrisBlocks);
+        var alone = Driver.Find("block_0").GetComponent<TetrisBlock>(); // the top of the first piece, cut off
+        Assert.Null(alone.ParentPieces);
+        Assert.NotNull(alone.GetComponent<Rigidbody2D>());
+        Assert.Equal((20 * number).ToString(), Game.Text("Txt_Score"));
+        Assert.Equal(20 * number / 100f, Game.Number("Sld_Progress"), 3);
+        Driver.Run(0.3f);
+        var merged = Bm.TetrisParent.GetChild(Bm.TetrisParent.childCount - 1).GetComponent<TetrisBlock>();
+        Assert.Equal(2 * number, merged.Number);
+        Assert.Equal(middle, merged.transform.position);
         Assert.Empty(Driver.Errors);
     }
 }
