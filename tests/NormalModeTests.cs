@@ -40,6 +40,13 @@ public class NormalModeTests
         Driver.Run(0.1f);
     }
 
+    static (TetrisBlock a, TetrisBlock b) SamePair(TetrisPieces first, TetrisPieces second) =>
+        (from a in first.TetrisBlocks from b in second.TetrisBlocks where a.Number == b.Number select (a, b)).First();
+
+    // Each block on the board: its number and where it stands.
+    static string Board() => string.Join(" ", Bm.TetrisParent.GetComponentsInChildren<TetrisBlock>()
+        .Select(b => $"{b.Number}@{b.transform.position.x:0.00},{b.transform.position.y:0.00}").OrderBy(x => x));
+
     [Fact]
     public void StartShowsAFallingPieceOfNumberedBlocksAndANextPiece()
     {
@@ -109,7 +116,7 @@ public class NormalModeTests
         Assert.True(second.IsCollided);
         Assert.Same(second, other.b.ParentPieces);
         Assert.Equal("0", Game.Text("Txt_Score"));
-        var pair = (from a in first.TetrisBlocks from b in second.TetrisBlocks where a.Number == b.Number select (a, b)).First();
+        var pair = SamePair(first, second);
         int number = pair.a.Number;
         var middle = (pair.a.transform.position + pair.b.transform.position) / 2;
         Assert.True(Driver.Collide(Name(pair.a), Name(pair.b)));
@@ -124,6 +131,29 @@ public class NormalModeTests
         var merged = Bm.TetrisParent.GetChild(Bm.TetrisParent.childCount - 1).GetComponent<TetrisBlock>();
         Assert.Equal(2 * number, merged.Number);
         Assert.Equal(middle, merged.transform.position);
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void TheBoardIsSavedEverySecondAndRestoredAfterQuittingToTheCity()
+    {
+        StartBattle();
+        var first = Land(0, 2);
+        Driver.Run(1.7f);
+        Driver.Place(Name(Bm.CurrentTetrisPieces), 0, 5.5f);
+        var pair = SamePair(first, Bm.CurrentTetrisPieces);
+        Driver.Collide(Name(pair.a), Name(pair.b));
+        Driver.Run(3f); // the next piece comes after 1.6 s, then a save
+        Assert.False(string.IsNullOrEmpty(MemoryHelper.GetNormalArchieve()));
+        var board = Board();
+        var pieces = Bm.TetrisParent.GetComponentsInChildren<TetrisPieces>().Select(p => p.TetrisType).ToArray();
+        Game.Click("Btn_Pause");
+        Game.Click("Page_BattlePause/Btn_Home", 3);
+        Assert.Equal("Page_City", Game.Top);
+        Game.Click("Btn_StartGame", 3);
+        Assert.Equal(board, Board());
+        Assert.Equal(pieces, Bm.TetrisParent.GetComponentsInChildren<TetrisPieces>().Select(p => p.TetrisType).ToArray());
+        Assert.Equal((20 * pair.a.Number).ToString(), Game.Text("Txt_Score"));
         Assert.Empty(Driver.Errors);
     }
 }
