@@ -43,6 +43,17 @@ public class NormalModeTests
     static (TetrisBlock a, TetrisBlock b) SamePair(TetrisPieces first, TetrisPieces second) =>
         (from a in first.TetrisBlocks from b in second.TetrisBlocks where a.Number == b.Number select (a, b)).First();
 
+    // From a new start: the first piece lands, the second on it, and two of their blocks merge; gives the score.
+    static int Merge()
+    {
+        var first = Land(0, 2);
+        Driver.Run(1.7f);
+        Driver.Place(Name(Bm.CurrentTetrisPieces), 0, 5.5f);
+        var pair = SamePair(first, Bm.CurrentTetrisPieces);
+        Driver.Collide(Name(pair.a), Name(pair.b));
+        return 20 * pair.a.Number;
+    }
+
     // Each block on the board: its number and where it stands.
     static string Board() => string.Join(" ", Bm.TetrisParent.GetComponentsInChildren<TetrisBlock>()
         .Select(b => $"{b.Number}@{b.transform.position.x:0.00},{b.transform.position.y:0.00}").OrderBy(x => x));
@@ -138,11 +149,7 @@ public class NormalModeTests
     public void TheBoardIsSavedEverySecondAndRestoredAfterQuittingToTheCity()
     {
         StartBattle();
-        var first = Land(0, 2);
-        Driver.Run(1.7f);
-        Driver.Place(Name(Bm.CurrentTetrisPieces), 0, 5.5f);
-        var pair = SamePair(first, Bm.CurrentTetrisPieces);
-        Driver.Collide(Name(pair.a), Name(pair.b));
+        int score = Merge();
         Driver.Run(3f); // the next piece comes after 1.6 s, then a save
         Assert.False(string.IsNullOrEmpty(MemoryHelper.GetNormalArchieve()));
         var board = Board();
@@ -153,7 +160,41 @@ public class NormalModeTests
         Game.Click("Btn_StartGame", 3);
         Assert.Equal(board, Board());
         Assert.Equal(pieces, Bm.TetrisParent.GetComponentsInChildren<TetrisPieces>().Select(p => p.TetrisType).ToArray());
-        Assert.Equal((20 * pair.a.Number).ToString(), Game.Text("Txt_Score"));
+        Assert.Equal(score.ToString(), Game.Text("Txt_Score"));
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void TheDeadLineOffersOneReviveThenEndsTheGameAndKeepsTheBestScore()
+    {
+        StartBattle();
+        int score = Merge();
+        Driver.Run(1.7f);
+        Land(0, 13);
+        Driver.Run(1.4f);
+        Assert.Equal("Page_Battle", Game.Top);
+        Driver.Run(0.2f);
+        Assert.Equal("Page_BattleFirstEnd", Game.Top);
+        Assert.Equal(0f, Time.timeScale);
+        Game.Click("Btn_Revive", 0.1f);
+        Assert.Equal(EBattleStatus.BattleStatus_Explosion1248, Bm.BattleStatus);
+        int left = Board().Split(' ').Length;
+        Driver.Run(0.2f);
+        Assert.Equal(left - 1, Board().Split(' ').Length);
+        Driver.Run(3f);
+        Assert.Equal(EBattleStatus.BattleStatus_Running, Bm.BattleStatus);
+        Assert.Equal("Page_Battle", Game.Top);
+        Assert.Equal(8, Board().Split(' ').Length); // only the falling piece and the next one are left
+        Assert.Equal(new Vector2(0, 15.5f), Bm.CurrentTetrisPieces.GetRigidbody().position);
+
+        Land(0, 13);
+        Driver.Run(1.6f);
+        Assert.Equal("Page_BattleSuccess", Game.Top);
+        Assert.Equal(score.ToString(), Game.Text("Txt_Score_Normal"));
+        Assert.Equal(Bm.GetMaxNumber().ToString(), Game.Text("Txt_MaxMerge_Normal"));
+        Assert.Contains($"\"NewMaxScore\":{score}", MemoryHelper.GetNormalMaxInfo().Replace(" ", ""));
+        Game.Click("Page_BattleSuccess/SafePanel/Btn_Home", 3);
+        Assert.Equal(score.ToString(), Game.Text("Txt_MaxScore"));
         Assert.Empty(Driver.Errors);
     }
 }
