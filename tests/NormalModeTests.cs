@@ -71,9 +71,13 @@ public class NormalModeTests
             Assert.Equal("block_" + (1 + (int)Mathf.Log(block.Number, 2)), Game.Sprite(Name(block)));
             Assert.Equal(block.Number.ToString(), Game.Text(Name(block) + "/Text_Number"));
         }
-        var points = piece.GetComponent<PolygonCollider2D>().points;
-        Assert.True(points.Length >= 4);
-        Assert.Equal(points.Length + 1, piece.GetComponent<LineRenderer>().positionCount);
+        var points = piece.GetComponent<PolygonCollider2D>().points; // the run's first piece is an L: six corners
+        var corners = new[] { -1.715f, 2.585f, -1.715f, -2.585f, 1.715f, -2.585f, 1.715f, -0.895f, -0.025f, -0.895f, -0.025f, 2.585f };
+        Assert.All(points.SelectMany(p => new[] { p.x, p.y }).Zip(corners), c => Assert.Equal(c.Second, c.First, 0.001f));
+        Assert.Equal(6, points.Length);
+        var line = piece.GetComponent<LineRenderer>();
+        Assert.Equal(7, line.positionCount);
+        Assert.Equal(line.GetPosition(0), line.GetPosition(6));
         Assert.Contains("pos=(3.60, 17.60)", Line("--1:"));
         Assert.Equal("0", Game.Text("Txt_Score"));
         Assert.Equal("1", Game.Text("Txt_Progress_1"));
@@ -195,6 +199,72 @@ public class NormalModeTests
         Assert.Contains($"\"NewMaxScore\":{score}", MemoryHelper.GetNormalMaxInfo().Replace(" ", ""));
         Game.Click("Page_BattleSuccess/SafePanel/Btn_Home", 3);
         Assert.Equal(score.ToString(), Game.Text("Txt_MaxScore"));
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void PauseSwitchesSoundResumesRetriesAfterConfirmAndCancelKeepsItPaused()
+    {
+        StartBattle();
+        Merge();
+        Game.Click("Btn_Pause");
+        Assert.Equal("Page_BattlePause", Game.Top);
+        Assert.Equal(0f, Time.timeScale);
+        Game.Click("Page_BattlePause/Btn_Music");
+        Game.Click("Page_BattlePause/Btn_EffectMusic");
+        Assert.False(AudioManager.instance.CanPlayBgAudio);
+        Assert.Equal("btn_music_close", Game.Sprite("Page_BattlePause/Btn_Music"));
+        Assert.Equal("btn_effectmusic_close", Game.Sprite("Page_BattlePause/Btn_EffectMusic"));
+        Game.Click("Page_BattlePause/Btn_Close");
+        Assert.Equal("Page_Battle", Game.Top);
+        Assert.Equal(1f, Time.timeScale);
+
+        Game.Click("Btn_Pause");
+        Game.Click("Page_BattlePause/Btn_Retry");
+        Assert.Equal("Page_RetryConfirm", Game.Top);
+        Game.Click("Btn_Cancel");
+        Assert.Equal("Page_BattlePause", Game.Top);
+        Assert.Equal(0f, Time.timeScale);
+        Game.Click("Page_BattlePause/Btn_Retry");
+        Game.Click("Btn_Confirm");
+        Assert.Equal(new[] { "Page_Battle" }, Game.Windows);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal("0", Game.Text("Txt_Score"));
+        Assert.Equal(8, Board().Split(' ').Length);
+        Assert.Equal(new Vector2(0, 15.5f), Bm.CurrentTetrisPieces.GetRigidbody().position);
+        Assert.NotNull(Driver.Find("Btn_Pause"));
+        Assert.Null(Driver.Find("Btn_OpenEndPanel"));
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void EndPageHidesReopensCountsSupportRetriesAndGoesHome()
+    {
+        StartBattle();
+        Land(0, 13);
+        Driver.Run(1.6f);
+        Game.Click("Btn_NextTime");
+        Assert.Equal("Page_BattleSuccess", Game.Top);
+        Game.Click("Btn_PlayAds");
+        Assert.Equal(1, UserDataManager.instance.UserData.AdsCount);
+        Game.Click("Btn_Hide");
+        Assert.Equal(new[] { "Page_Battle" }, Game.Windows);
+        Assert.Null(Driver.Find("Btn_Pause"));
+        Game.Click("Btn_OpenEndPanel");
+        Assert.Equal("Page_BattleSuccess", Game.Top);
+        Game.Click("Page_BattleSuccess/SafePanel/Btn_Retry");
+        Assert.Equal(new[] { "Page_Battle" }, Game.Windows);
+        Assert.Equal(EBattleStatus.BattleStatus_Running, Bm.BattleStatus);
+        Assert.Equal(new Vector2(0, 15.5f), Bm.CurrentTetrisPieces.GetRigidbody().position);
+        Assert.NotNull(Driver.Find("Btn_Pause"));
+
+        Land(0, 13);
+        Driver.Run(1.6f);
+        Game.Click("Btn_NextTime");
+        Game.Click("Page_BattleSuccess/SafePanel/Btn_Home", 3);
+        Assert.Equal("Page_City", Game.Top);
+        Game.Click("Btn_FunnyBtns");
+        Assert.Equal("您已经支持我们1次了！", Game.Text("Txt_AdsCount"));
         Assert.Empty(Driver.Errors);
     }
 }
