@@ -267,4 +267,43 @@ public class NormalModeTests
         Assert.Equal("您已经支持我们1次了！", Game.Text("Txt_AdsCount"));
         Assert.Empty(Driver.Errors);
     }
+
+    [Fact]
+    public void TwoEightsMakeASixteenThatReviveSparesAndARestoredGameKeepsItsOneRevive()
+    {
+        StartBattle();
+        var eight = Land(0, 2).TetrisBlocks.First(b => b.Number == 8);
+        Driver.Run(1.7f);
+        while (Bm.CurrentTetrisPieces.TetrisBlocks.All(b => b.Number != 8))
+        {
+            Land(0, 2);
+            Driver.Run(1.7f);
+        }
+        Driver.Place(Name(Bm.CurrentTetrisPieces), 0, 5.5f);
+        Driver.Collide(Name(eight), Name(Bm.CurrentTetrisPieces.TetrisBlocks.First(b => b.Number == 8)));
+        Assert.Equal("160", Game.Text("Txt_Score"));
+        Assert.Equal("2", Game.Text("Txt_Progress_1"));
+        Assert.Equal("3", Game.Text("Txt_Progress_2"));
+        Assert.Equal(0.3f, Game.Number("Sld_Progress"), 3);
+        Driver.Run(1.7f);
+        var sixteen = Bm.TetrisParent.GetComponentsInChildren<TetrisBlock>().Single(b => b.Number == 16);
+        Assert.Equal("block_5", Game.Sprite(Name(sixteen)));
+
+        Land(0, 13);
+        Driver.Run(1.6f);
+        Game.Click("Btn_Revive", 5f);
+        Assert.Equal(9, Board().Split(' ').Length); // the sixteen, the falling piece and the next one
+        Assert.Contains("16@", Board());
+        Driver.Run(1f);
+        Game.Click("Btn_Pause");
+        Game.Click("Page_BattlePause/Btn_Home", 3);
+        Game.Click("Btn_StartGame", 3);
+        Assert.Contains("16@", Board());
+        Assert.Equal("160", Game.Text("Txt_Score"));
+        Land(0, 13);
+        Driver.Run(1.6f);
+        Assert.Equal("Page_BattleSuccess", Game.Top);
+        Assert.Equal("16", Game.Text("Txt_MaxMerge_Normal"));
+        Assert.Empty(Driver.Errors);
+    }
 }
