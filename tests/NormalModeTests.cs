@@ -142,6 +142,7 @@ public class NormalModeTests
         Assert.NotNull(alone.GetComponent<Rigidbody2D>());
         Assert.Equal((20 * number).ToString(), Game.Text("Txt_Score"));
         Assert.Equal(20 * number / 100f, Game.Number("Sld_Progress"), 3);
+        Assert.Contains(Driver.PlayedSounds, s => s.StartsWith("sfx_hecheng"));
         Driver.Run(0.3f);
         var merged = Bm.TetrisParent.GetChild(Bm.TetrisParent.childCount - 1).GetComponent<TetrisBlock>();
         Assert.Equal(2 * number, merged.Number);
