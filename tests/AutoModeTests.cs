@@ -6,9 +6,6 @@ public class AutoModeTests
 {
     static BattleManager Battle => BattleManager.getInstance();
 
-    // A battle left by an earlier test is quit as the game quits it (a new process would start without it).
-    public AutoModeTests() => Battle?.QuitGame();
-
     static BattleSettings Saved => JsonHelper.DeserializeObject<BattleSettings>(MemoryHelper.GetAutoSettings());
 
     // A new user opens Page_Auto and starts; back on Page_Battle when the battle has just begun.
@@ -17,13 +14,7 @@ public class AutoModeTests
         Game.StartNew();
         Game.Click("Btn_Auto");
         Game.Click("Btn_StartGame", 0);
-        Until(() => Game.Top == "Page_Battle");
-    }
-
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++) Driver.Frame();
-        Driver.Frame();
+        Game.Until(() => Game.Top == "Page_Battle");
     }
 
     // The player puts the falling piece where the physics would have, resting on the floor.
@@ -39,7 +30,7 @@ public class AutoModeTests
     {
         var landed = Battle.CurrentTetrisPieces;
         Land(1.3f);
-        Until(() => Battle.CurrentTetrisPieces != landed);
+        Game.Until(() => Battle.CurrentTetrisPieces != landed);
         foreach (var a in landed.TetrisBlocks)
             foreach (var b in Battle.CurrentTetrisPieces.TetrisBlocks)
                 if (a.Number == b.Number)
@@ -98,7 +89,7 @@ public class AutoModeTests
         Driver.Set("Sld_ConstantSpeed", 4);
         Game.Click("Page_Auto/SafePanel/Top/TopLeft/Btn_Back");
         Game.Click("Btn_Auto", 0);
-        Until(() => Game.Top == "Page_Battle");
+        Game.Until(() => Game.Top == "Page_Battle");
 
         Assert.Equal(2, Battle.Settings.BlockSize);
         Assert.Equal(-4, Battle.CurrentTetrisPieces.GetRigidbody().velocity.y);

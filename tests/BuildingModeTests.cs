@@ -6,23 +6,14 @@ public class BuildingModeTests
 {
     static BattleManager Battle => BattleManager.getInstance();
 
-    // A battle left by an earlier test is quit as the game quits it (a new process would start without it).
-    public BuildingModeTests() => Battle?.QuitGame();
-
     static float CameraY => Driver.Find("BattleCamera").transform.position.y;
-
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++) Driver.Frame();
-        Driver.Frame();
-    }
 
     // From the city: Page_Building, then the row of that count; back when the battle has begun.
     static void Choose(int row)
     {
         Game.Click("Btn_Building");
         Game.Click($"Sol_BuildingItems[{row}]", 0);
-        Until(() => Game.Top == "Page_Battle");
+        Game.Until(() => Game.Top == "Page_Battle");
     }
 
     static void Home()
@@ -37,7 +28,7 @@ public class BuildingModeTests
         var piece = Battle.CurrentTetrisPieces;
         Driver.Place(piece.name, 0, y);
         Driver.Collide(piece.name, "Wall_Bottom");
-        Until(() => Battle.CurrentTetrisPieces != piece || Game.Top != "Page_Battle");
+        Game.Until(() => Battle.CurrentTetrisPieces != piece || Game.Top != "Page_Battle");
         return piece;
     }
 

@@ -51,6 +51,13 @@ static class Game
         return match.Success ? match.Groups[1].Value : null;
     }
 
+    // Runs frames until the condition holds (for at most ten seconds of play), then one more.
+    public static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 600 && !done(); i++) Driver.Frame();
+        Driver.Frame();
+    }
+
     public static void Click(string path, float wait = 0.5f)
     {
         Assert.True(Driver.Click(path), $"could not click {path}");

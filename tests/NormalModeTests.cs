@@ -10,10 +10,9 @@ public class NormalModeTests
 
     static string Name(Component c) => c.name.Replace("(Clone)", "");
 
-    // A new user starts Normal mode (a battle left by an earlier test in this process is let go first).
+    // A new user starts Normal mode.
     static void StartBattle()
     {
-        Bm?.QuitGame();
         Game.StartNew();
         Game.Click("Btn_StartGame", 3);
         Assert.Equal("Page_Battle", Game.Top);
