@@ -1,59 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 序列帧动画：按固定间隔轮换同一物体上SpriteRenderer的图片
+/// 序列帧动画组件：战斗对象池生成物体时把它移除，游戏里没有别的地方用它，所以这里不带成员
 /// </summary>
 public class SpriteRenderAnimation : MonoBehaviour
 {
-    #region 字段
-
-    public Sprite[] Sprites;
-
-    //每帧间隔(秒)
-    public float Interval = 0.1f;
-
-    public bool Loop = true;
-
-    private SpriteRenderer _spriteRenderer;
-    private int _index;
-    private float _timer;
-
-    #endregion
-
-    #region 方法
-
-    private void Awake()
-    {
-        _spriteRenderer = GetComponent<SpriteRenderer>();
-    }
-
-    private void Update()
-    {
-        if (_spriteRenderer == null || Sprites == null || Sprites.Length == 0)
-        {
-            return;
-        }
-
-        _timer += Time.deltaTime;
-        if (_timer < Interval)
-        {
-            return;
-        }
-
-        _timer = 0;
-        _index++;
-        if (_index >= Sprites.Length)
-        {
-            if (!Loop)
-            {
-                return;
-            }
-
-            _index = 0;
-        }
-
-        _spriteRenderer.sprite = Sprites[_index];
-    }
-
-    #endregion
 }
