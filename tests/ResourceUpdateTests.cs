@@ -89,7 +89,7 @@ public class ResourceUpdateTests
         Assert.False(Await<bool>(done => ResourceUpdateManager.instance.DownloadUpdateAsync(changed, null, done)));
         Assert.False(File.Exists(Path.Combine(Persistent, "escape")));
         Assert.Equal(new[] { "../escape" }, Check(server.Url).Keys);
-        Assert.Empty(Driver.Errors.Where(e => !e.Contains("../escape")));
+        Assert.DoesNotContain(Driver.Errors, e => !e.Contains("../escape"));
     }
 
     [Fact]
