@@ -1,5 +1,5 @@
 // Stands in for DOTween (DG.Tweening): DOTween.To/Sequence/Kill, DOVirtual and the tween runner.
-// The runner ticks the tweens each frame (scaled time, or unscaled after SetUpdate(true)).
+// The runner ticks the tweens each frame (scaled time, or unscaled for DOVirtual.DelayedCall).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,19 +30,9 @@ namespace DG.Tweening
             Add(new TweenerCore<float>(() => getter(), v => setter(v), endValue, duration,
                 (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
 
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration) =>
-            Add(new TweenerCore<Vector2>(() => getter(), v => setter(v), endValue, duration,
-                (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
-
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
             Add(new TweenerCore<Vector3>(() => getter(), v => setter(v), endValue, duration,
                 (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
-            Add(new TweenerCore<Color>(() => getter(), v => setter(v), endValue, duration,
-                (a, b, k) => new Color(a.r + (b.r - a.r) * k, a.g + (b.g - a.g) * k, a.b + (b.b - a.b) * k, a.a + (b.a - a.a) * k),
-                (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a),
-                (a, b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a)));
 
         public static Sequence Sequence() => Add(new Sequence());
 
@@ -52,34 +42,6 @@ namespace DG.Tweening
             int n = 0;
             foreach (var t in Tweens.ToArray())
                 if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
-            return n;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in Tweens.ToArray()) if (t.active) { t.Kill(complete); n++; }
-            Tweens.Clear();
-            return n;
-        }
-
-        public static int CompleteAll()
-        {
-            int n = 0;
-            foreach (var t in Tweens.ToArray()) if (t.active && !t.completed) { t.Complete(); n++; }
-            return n;
-        }
-
-        public static bool IsTweening(object targetOrId)
-        {
-            foreach (var t in Tweens) if (t.IsPlaying() && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) return true;
-            return false;
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            int n = 0;
-            foreach (var t in Tweens) if (t.IsPlaying()) n++;
             return n;
         }
 
@@ -97,11 +59,6 @@ namespace DG.Tweening
         }
 
         // A tween put into a sequence is ticked by the sequence, not by the runner.
-        internal static void Nest(Tween t, Sequence parent)
-        {
-            Tweens.Remove(t);
-            t.sequenceParent = parent;
-        }
 
         internal static void Forget(DOTweenComponent runner)
         {
@@ -138,14 +95,6 @@ namespace DG.Tweening
             s.onStepComplete = callback;
             s.isIndependentUpdate = ignoreTimeScale;
             return s;
-        }
-
-        public static Tweener Float(float from, float to, float duration, Action<float> onVirtualUpdate)
-        {
-            float v = from;
-            var t = DOTween.To(() => v, x => v = x, to, duration);
-            t.onUpdate = () => onVirtualUpdate(v);
-            return t;
         }
     }
 }

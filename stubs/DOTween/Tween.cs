@@ -8,11 +8,10 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
 
     public abstract class Tween
     {
-        public TweenCallback onUpdate, onComplete, onKill, onStart, onPlay, onStepComplete;
+        public TweenCallback onUpdate, onComplete, onKill, onStart, onStepComplete;
         public object target;
         public object id;
         public float timeScale = 1f;
@@ -29,16 +28,6 @@ namespace DG.Tweening
 
         // The whole length after the delay: -1 for endless loops.
         internal float FullDuration => loops < 0 ? -1f : duration * loops;
-
-        public bool IsActive() => active;
-        public bool IsPlaying() => active && playing && !completed;
-        public bool IsComplete() => completed;
-        public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : duration;
-        public float Elapsed(bool includeLoops = true) => includeLoops || duration <= 0 ? _elapsed : _elapsed % duration;
-
-        public void Play() { if (active && !playing) { playing = true; onPlay?.Invoke(); } }
-        public void Pause() => playing = false;
-        public void TogglePause() { if (playing) Pause(); else Play(); }
 
         public void Kill(bool complete = false)
         {
@@ -151,44 +140,17 @@ namespace DG.Tweening
     {
         readonly List<KeyValuePair<float, Tween>> _tweens = new List<KeyValuePair<float, Tween>>();
         readonly List<KeyValuePair<float, TweenCallback>> _callbacks = new List<KeyValuePair<float, TweenCallback>>();
-        float _lastStart, _pos = -1f;
+        float _pos = -1f;
 
         internal Sequence() { ease = Ease.Linear; }
 
-        public Sequence Append(Tween t) => Insert(duration, t);
-        public Sequence Join(Tween t) => Insert(_lastStart, t);
-        public Sequence Prepend(Tween t)
-        {
-            float d = Math.Max(0, t.FullDuration) + t.delay;
-            Shift(d);
-            return Insert(0, t);
-        }
-
-        public Sequence Insert(float atPosition, Tween t)
-        {
-            DOTween.Nest(t, this);
-            _tweens.Add(new KeyValuePair<float, Tween>(atPosition, t));
-            _lastStart = atPosition;
-            duration = Math.Max(duration, atPosition + t.delay + Math.Max(0, t.FullDuration));
-            return this;
-        }
-
         public Sequence AppendInterval(float interval) { duration += interval; return this; }
-        public Sequence PrependInterval(float interval) { Shift(interval); return this; }
         public Sequence AppendCallback(TweenCallback callback) => InsertCallback(duration, callback);
-        public Sequence PrependCallback(TweenCallback callback) => InsertCallback(0, callback);
         public Sequence InsertCallback(float atPosition, TweenCallback callback)
         {
             _callbacks.Add(new KeyValuePair<float, TweenCallback>(atPosition, callback));
             duration = Math.Max(duration, atPosition);
             return this;
-        }
-
-        void Shift(float d)
-        {
-            for (int i = 0; i < _tweens.Count; i++) _tweens[i] = new KeyValuePair<float, Tween>(_tweens[i].Key + d, _tweens[i].Value);
-            for (int i = 0; i < _callbacks.Count; i++) _callbacks[i] = new KeyValuePair<float, TweenCallback>(_callbacks[i].Key + d, _callbacks[i].Value);
-            duration += d;
         }
 
         internal override void Startup() { }

@@ -8,7 +8,7 @@ namespace MEC
 {
     internal sealed class FloatCoroutines
     {
-        sealed class Entry { public IEnumerator<float> Routine; public float ResumeAt; public int Id; public string Tag; public bool Dead; }
+        sealed class Entry { public IEnumerator<float> Routine; public float ResumeAt; public int Id; public bool Dead; }
 
         readonly List<Entry> _entries = new List<Entry>();
         static int _nextId = 1;
@@ -17,9 +17,9 @@ namespace MEC
         public float DeltaTime { get; private set; }
 
         // Runs the coroutine up to its first yield at once, as MEC does.
-        public int Run(IEnumerator<float> routine, string tag)
+        public int Run(IEnumerator<float> routine)
         {
-            var e = new Entry { Routine = routine, Id = _nextId++, Tag = tag };
+            var e = new Entry { Routine = routine, Id = _nextId++ };
             if (Step(e)) _entries.Add(e);
             return e.Id;
         }
@@ -47,16 +47,6 @@ namespace MEC
                 Debug.LogError("MEC coroutine ended by an exception: " + ex);
                 return false;
             }
-        }
-
-        public bool IsRunning(int id) => _entries.Exists(e => e.Id == id && !e.Dead);
-
-        public int Kill(Predicate<string> tagMatch, int id = 0)
-        {
-            int n = 0;
-            foreach (var e in _entries)
-                if (!e.Dead && (id != 0 ? e.Id == id : tagMatch(e.Tag))) { e.Dead = true; n++; }
-            return n;
         }
     }
 

@@ -10,24 +10,13 @@ namespace PathologicalGames
         public Transform prefab;
         public GameObject prefabGO;
         public int preloadAmount = 1;
-        public bool preloadTime;
-        public bool cullDespawned;
-        public int cullAbove = 50;
-        public int cullDelay = 60;
-        public int cullMaxPerPass = 5;
-        public bool limitInstances;
-        public int limitAmount = 100;
-        public bool limitFIFO;
         public SpawnPool spawnPool;
 
         internal readonly List<Transform> _spawned = new List<Transform>();
         internal readonly List<Transform> _despawned = new List<Transform>();
 
-        public PrefabPool() { }
         public PrefabPool(Transform prefab) { this.prefab = prefab; prefabGO = prefab.gameObject; }
 
-        public List<Transform> spawned => new List<Transform>(_spawned);
-        public List<Transform> despawned => new List<Transform>(_despawned);
         public int totalCount => _spawned.Count + _despawned.Count;
     }
 
@@ -36,16 +25,8 @@ namespace PathologicalGames
         public string poolName = "";
         public bool dontReparent;
         public bool dontDestroyOnLoad;
-        public bool matchPoolScale, matchPoolLayer;
         public List<PrefabPool> _perPrefabPoolOptions = new List<PrefabPool>();
         readonly List<PrefabPool> _pools = new List<PrefabPool>();
-
-        public Transform group => transform;
-        public Dictionary<string, PrefabPool> prefabPools
-        {
-            get { var d = new Dictionary<string, PrefabPool>(); foreach (var p in _pools) d[p.prefab.name] = p; return d; }
-        }
-        public int Count { get { int n = 0; foreach (var p in _pools) n += p._spawned.Count; return n; } }
 
         void Awake()
         {
@@ -84,11 +65,6 @@ namespace PathologicalGames
         }
 
         public Transform Spawn(Transform prefab) => Spawn(prefab, Vector3.zero, Quaternion.identity, null);
-        public Transform Spawn(Transform prefab, Transform parent) => Spawn(prefab, Vector3.zero, Quaternion.identity, parent);
-        public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) => Spawn(prefab, pos, rot, null);
-        public Transform Spawn(GameObject prefab) => Spawn(prefab.transform);
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) => Spawn(prefab.transform, pos, rot, null);
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent) => Spawn(prefab.transform, pos, rot, parent);
 
         // Reuses a despawned instance when there is one, else makes a new one; it comes back active.
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
@@ -112,12 +88,6 @@ namespace PathologicalGames
             return inst;
         }
 
-        public bool IsSpawned(Transform instance)
-        {
-            foreach (var p in _pools) if (p._spawned.Contains(instance)) return true;
-            return false;
-        }
-
         // Keeps the instance, inactive, under the pool for reuse.
         public void Despawn(Transform instance)
         {
@@ -130,16 +100,6 @@ namespace PathologicalGames
                 return;
             }
             Debug.LogWarning($"SpawnPool {poolName}: {instance.name} was not spawned by this pool");
-        }
-
-        public void Despawn(Transform instance, Transform parent) { Despawn(instance); instance.SetParent(parent, true); }
-
-        public void Despawn(Transform instance, float seconds) => StartCoroutine(DespawnLater(instance, seconds));
-
-        System.Collections.IEnumerator DespawnLater(Transform instance, float seconds)
-        {
-            yield return new WaitForSeconds(seconds);
-            if (instance != null && IsSpawned(instance)) Despawn(instance);
         }
 
         public void DespawnAll()

@@ -19,7 +19,6 @@ namespace Spine
         public bool Loop { get; set; }
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
-        public float AnimationStart { get; set; }
         public float AnimationEnd { get; set; }
         public bool IsComplete => TrackTime >= AnimationEnd;
         public event AnimationState.TrackEntryDelegate Start, End, Complete, Interrupt, Dispose;
@@ -65,17 +64,6 @@ namespace Spine
 
         public TrackEntry GetCurrent(int trackIndex) => trackIndex < _tracks.Count ? _tracks[trackIndex] : null;
 
-        public void ClearTracks() { for (int i = 0; i < _tracks.Count; i++) ClearTrack(i); }
-
-        public void ClearTrack(int trackIndex)
-        {
-            var e = GetCurrent(trackIndex);
-            if (e == null) return;
-            _tracks[trackIndex] = null;
-            e.OnEnd(); End?.Invoke(e);
-            e.OnDispose(); Dispose?.Invoke(e);
-        }
-
         // Advances every track; raises Complete each time an entry passes the end of a cycle.
         public void Update(float delta)
         {
@@ -94,20 +82,8 @@ namespace Spine
         }
     }
 
-    public class SkeletonData
-    {
-        public string Name { get; set; }
-        public Animation FindAnimation(string animationName) => new Animation(animationName, AnimationState.DefaultDuration);
-    }
-
     public class Skeleton
     {
-        public SkeletonData Data { get; } = new SkeletonData();
-        public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
         public void SetToSetupPose() { }
-        public void SetBonesToSetupPose() { }
-        public void SetSlotsToSetupPose() { }
-        public void SetSkin(string skinName) { }
     }
 }

@@ -14,10 +14,7 @@ namespace Spine.Unity
         Skeleton _skeleton;
 
         public AnimationState AnimationState => _state ?? (_state = new AnimationState());
-        public AnimationState state => AnimationState;
         public Skeleton Skeleton => _skeleton ?? (_skeleton = new Skeleton());
-        public Skeleton skeleton => Skeleton;
-        public bool valid => true;
 
         public void Initialize(bool overwrite)
         {
@@ -41,7 +38,6 @@ namespace Spine.Unity
 
         public AnimationState AnimationState => _state ?? (_state = new AnimationState());
         public Skeleton Skeleton => _skeleton ?? (_skeleton = new Skeleton());
-        public bool IsValid => true;
 
         public void Initialize(bool overwrite)
         {

@@ -22,13 +22,6 @@ namespace Xxtea
             return ToBytes(Decrypt(ToUInts(data, false), ToUInts(FixKey(key), false)), true);
         }
 
-        public static byte[] Encrypt(string data, string key) => Encrypt(Encoding.UTF8.GetBytes(data), Encoding.UTF8.GetBytes(key));
-        public static byte[] Encrypt(byte[] data, string key) => Encrypt(data, Encoding.UTF8.GetBytes(key));
-        public static byte[] Decrypt(byte[] data, string key) => Decrypt(data, Encoding.UTF8.GetBytes(key));
-        public static string DecryptToString(byte[] data, string key) { var b = Decrypt(data, key); return b == null ? null : Encoding.UTF8.GetString(b); }
-        public static string EncryptToBase64String(string data, string key) => Convert.ToBase64String(Encrypt(data, key));
-        public static string DecryptBase64StringToString(string data, string key) => DecryptToString(Convert.FromBase64String(data), key);
-
         static uint MX(uint sum, uint y, uint z, int p, uint e, uint[] k) =>
             (((z >> 5) ^ (y << 2)) + ((y >> 3) ^ (z << 4))) ^ ((sum ^ y) + (k[(p & 3) ^ e] ^ z));
 
