@@ -8,20 +8,18 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         public bool IsInteractable() => interactable && enabled;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
         ButtonClickedEvent _onClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => _onClick; set => _onClick = value; }
 
-        // A left click on an active, interactable button invokes onClick.
+        // A click on an active, interactable button invokes onClick.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
             if (!isActiveAndEnabled || !IsInteractable()) return;
             _onClick.Invoke();
         }
@@ -41,14 +39,7 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get => _whole; set { _whole = value; Set(_value); } }
         public float value { get => _value; set => Set(value); }
 
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(_min, _max) ? 0f : Mathf.InverseLerp(_min, _max, _value);
-            set => this.value = Mathf.Lerp(_min, _max, value);
-        }
-
         // Clamped to minValue..maxValue (rounded with wholeNumbers); onValueChanged fires only on a change.
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         void Set(float input, bool sendCallback = true)
         {
@@ -74,7 +65,6 @@ namespace UnityEngine.UI
             get => _isOn;
             set { if (_isOn == value) return; _isOn = value; _onValueChanged.Invoke(value); }
         }
-        public void SetIsOnWithoutNotify(bool value) => _isOn = value;
 
         protected internal override void OnStandInCloned() => _onValueChanged = new ToggleEvent();
     }
@@ -88,7 +78,6 @@ namespace UnityEngine.UI
         string _text = "";
 
         public SubmitEvent onEndEdit { get => _onEndEdit; set => _onEndEdit = value; }
-        public OnChangeEvent onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
         public Text textComponent;
         public int characterLimit;
 

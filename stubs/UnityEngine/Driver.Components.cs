@@ -33,7 +33,7 @@ namespace StandIn
             var go = Find(path);
             var button = go != null ? go.GetComponent<Button>() : null;
             if (button == null || EventSystemBlocks() || !button.isActiveAndEnabled || !button.IsInteractable()) return false;
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { pointerPress = go });
+            button.OnPointerClick(new PointerEventData(EventSystem.current));
             return true;
         }
 
