@@ -9,10 +9,7 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => Nothing<T>();
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => Nothing<T>();
-        public T Get<T>(string fieldName) => Nothing<T>();
-        public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) => Nothing<T>();
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
 
         static T Nothing<T>() =>

@@ -1,13 +1,10 @@
-// Stands in for UnityEngine.AudioSource and AudioListener: no sound; what it plays is reported in StandIn.Driver.PlayedSounds.
+// Stands in for UnityEngine.AudioSource: no sound; what it plays is reported in StandIn.Driver.PlayedSounds.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool mute;
         public bool playOnAwake = true;
         public float time;
         bool _playing, _paused;
@@ -30,13 +27,5 @@ namespace UnityEngine
         }
 
         public void Stop() { _playing = false; _paused = false; time = 0; }
-        public void Pause() => _paused = true;
-        public void UnPause() => _paused = false;
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-        public static bool pause;
     }
 }

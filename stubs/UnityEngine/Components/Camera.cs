@@ -4,13 +4,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public float fieldOfView = 60f;
-        public float depth;
-        public int cullingMask = -1;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor = Color.black;
 
         // The first enabled camera tagged MainCamera on an active object, as Unity does.
         public static Camera main
@@ -33,15 +26,6 @@ namespace UnityEngine
             float x = c.x + (p.x / Screen.width - 0.5f) * 2f * halfW;
             float y = c.y + (p.y / Screen.height - 0.5f) * 2f * halfH;
             return new Vector3(x, y, c.z + p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            var c = transform.position;
-            float halfH = orthographicSize, halfW = orthographicSize * aspect;
-            float x = ((w.x - c.x) / (2f * halfW) + 0.5f) * Screen.width;
-            float y = ((w.y - c.y) / (2f * halfH) + 0.5f) * Screen.height;
-            return new Vector3(x, y, w.z - c.z);
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
-        public float density = 1f;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -58,19 +57,6 @@ namespace UnityEngine
             set { if (_paths.Count == 0) _paths.Add(value); else _paths[0] = value; }
         }
 
-        public int pathCount
-        {
-            get => _paths.Count;
-            set
-            {
-                while (_paths.Count > value) _paths.RemoveAt(_paths.Count - 1);
-                while (_paths.Count < value) _paths.Add(new Vector2[0]);
-            }
-        }
-
-        public Vector2[] GetPath(int index) => _paths[index];
-        public void SetPath(int index, Vector2[] path) { if (index >= _paths.Count) pathCount = index + 1; _paths[index] = path; }
-
         internal override float HalfExtent
         {
             get
@@ -87,16 +73,6 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-        public float edgeRadius;
-        public int pointCount => points.Length;
-    }
-
-    public struct ContactPoint2D
-    {
-        public Vector2 point;
-        public Vector2 normal;
-        public Collider2D collider;
-        public Collider2D otherCollider;
     }
 
     // What one side of a contact sees: gameObject/collider/rigidbody are the other side's.
@@ -107,18 +83,13 @@ namespace UnityEngine
         public Rigidbody2D rigidbody { get; internal set; }
         public Rigidbody2D otherRigidbody { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
-        public ContactPoint2D[] contacts { get; internal set; } = new ContactPoint2D[0];
         internal GameObject fallbackGameObject;
         // As Unity: the other body's object, else the other collider's.
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : fallbackGameObject;
-        public Transform transform => gameObject != null ? gameObject.transform : null;
-        public int contactCount => contacts.Length;
     }
 
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
-
         // Answers from collider positions: each enabled collider on an active object whose position
         // (plus offset) lies within radius + its half extent.
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1)
@@ -133,12 +104,6 @@ namespace UnityEngine
                 if (Vector2.Distance(center, point) <= radius + c.HalfExtent) result.Add(c);
             }
             return result.ToArray();
-        }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = -1)
-        {
-            var all = OverlapCircleAll(point, radius, layerMask);
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] _positions = new Vector3[0];
-        public bool loop;
         public bool useWorldSpace = true;
         public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
         public Color startColor = Color.white, endColor = Color.white;
@@ -30,13 +29,6 @@ namespace UnityEngine
         {
             int n = Mathf.Min(positions.Length, _positions.Length);
             System.Array.Copy(positions, _positions, n);
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Mathf.Min(positions.Length, _positions.Length);
-            System.Array.Copy(_positions, positions, n);
-            return n;
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
         public bool loop = true;
         public float startLifetime = 5f;
         public float startDelay;
-        public float simulationSpeed = 1f;
         public bool emissionEnabled = true;
 
         bool _playing;
@@ -19,27 +18,16 @@ namespace UnityEngine
 
         // Playing until its delay plus the longer of duration and lifetime has passed (unless looping).
         public bool isPlaying => _playing && (loop || Time.time - _startTime < startDelay + Mathf.Max(duration, startLifetime));
-        public bool isStopped => !isPlaying;
 
         public void Play() => Play(true);
         public void Play(bool withChildren) => Each(withChildren, p => { p._playing = true; p._startTime = Time.time; });
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => Each(withChildren, p => p._playing = false);
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren) { }
-        public void Pause() => Stop(true);
 
         void Each(bool withChildren, System.Action<ParticleSystem> act)
         {
             if (!withChildren) { act(this); return; }
             foreach (var p in GetComponentsInChildren<ParticleSystem>()) act(p);
-        }
-
-        public struct MinMaxCurve
-        {
-            public float constant, constantMin, constantMax;
-            public MinMaxCurve(float c) { constant = constantMin = constantMax = c; }
-            public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
         }
 
         public struct MainModule
@@ -48,11 +36,8 @@ namespace UnityEngine
             internal MainModule(ParticleSystem p) { _p = p; }
             public float duration { get => _p.duration; set => _p.duration = value; }
             public bool loop { get => _p.loop; set => _p.loop = value; }
-            public MinMaxCurve startLifetime { get => new MinMaxCurve(_p.startLifetime); set => _p.startLifetime = value.constantMax; }
             public float startLifetimeMultiplier { get => _p.startLifetime; set => _p.startLifetime = value; }
-            public MinMaxCurve startDelay { get => new MinMaxCurve(_p.startDelay); set => _p.startDelay = value.constantMax; }
             public float startDelayMultiplier { get => _p.startDelay; set => _p.startDelay = value; }
-            public float simulationSpeed { get => _p.simulationSpeed; set => _p.simulationSpeed = value; }
         }
 
         public struct EmissionModule

@@ -1,23 +1,18 @@
 // Stands in for UnityEngine.Rigidbody2D and its enums: a body that keeps its values; no physics is simulated.
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     [System.Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezeRotation = 4, FreezeAll = 7 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
-    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum RigidbodyInterpolation2D { None = 0, Extrapolate = 2 }
     public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         public float gravityScale = 1f;
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-        public bool simulated = true;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useAutoMass;
         public RigidbodyConstraints2D constraints;
         public RigidbodyInterpolation2D interpolation;
@@ -37,12 +32,6 @@ namespace UnityEngine
             set { var e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); }
         }
 
-        public bool isKinematic
-        {
-            get => bodyType == RigidbodyType2D.Kinematic;
-            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
-
         public bool freezeRotation
         {
             get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0;
@@ -59,10 +48,5 @@ namespace UnityEngine
             velocity += mode == ForceMode2D.Impulse ? force / m : force / m * Time.fixedDeltaTime;
             _sleeping = false;
         }
-
-        public void Sleep() => _sleeping = true;
-        public void WakeUp() => _sleeping = false;
-        public bool IsSleeping() => _sleeping;
-        public bool IsAwake() => !_sleeping;
     }
 }
