@@ -57,7 +57,6 @@ namespace UnityEngine
         }
 
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name, Type type)
         {
             string wanted = Path.GetFileNameWithoutExtension(name ?? "");
@@ -71,7 +70,6 @@ namespace UnityEngine
         }
 
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public T[] LoadAllAssets<T>() where T : Object => Array.ConvertAll(LoadAllAssets(typeof(T)), o => (T)o);
         public Object[] LoadAllAssets(Type type)
         {
             var list = new List<Object>();
@@ -81,13 +79,6 @@ namespace UnityEngine
                 if (asset != null) list.Add(asset);
             }
             return list.ToArray();
-        }
-
-        public string[] GetAllAssetNames()
-        {
-            var names = new List<string>();
-            foreach (var (fileName, _) in m_Files) names.Add(fileName);
-            return names.ToArray();
         }
 
         /// <summary>Forgets the bundle; with true also destroys the assets it gave out.</summary>

@@ -8,8 +8,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
 
         /// <summary>The file read as UTF-8 (a byte order mark is dropped).</summary>
@@ -21,37 +19,18 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes => (byte[])m_Bytes.Clone();
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
-
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "UnityWhite" };
-        public void Apply() { }
-        public bool LoadImage(byte[] data)
-        {
-            var size = ImageSize(data);
-            if (size == null) return false;
-            width = size.Value.w;
-            height = size.Value.h;
-            return true;
-        }
 
         /// <summary>The size from a PNG header; null for other data.</summary>
         internal static (int w, int h)? ImageSize(byte[] data)
@@ -67,7 +46,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; internal set; }
         public Rect rect { get; internal set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; internal set; }
         public float pixelsPerUnit { get; internal set; } = 100f;
 
@@ -81,8 +59,6 @@ namespace UnityEngine
         public float length { get; internal set; } = 1f;
         public int frequency { get; internal set; } = 44100;
         public int channels { get; internal set; } = 1;
-        public int samples => (int)(length * frequency);
-        public bool LoadAudioData() => true;
 
         /// <summary>A clip named after the file; its length from a WAV header, else 1 s.</summary>
         internal static AudioClip FromFile(string name, byte[] data)
@@ -120,8 +96,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; internal set; } = 1f;
-        public float frameRate { get; set; } = 60f;
-        public bool isLooping { get; internal set; }
     }
 
     /// <summary>From a .controller text file: one state (clip) a line, `StateName [lengthSeconds]` (default 1 s).</summary>

@@ -1,5 +1,5 @@
-// Stand-in for Unity's API: Coroutine, YieldInstruction, WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame,
-// WaitUntil, WaitWhile, CustomYieldInstruction, AsyncOperation and ResourceRequest.
+// Stand-in for Unity's API: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
+// AsyncOperation and ResourceRequest.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,46 +27,9 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    /// <summary>Yielded from a coroutine: resumed on the first frame where keepWaiting is false.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_Until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-            m_Until = Time.s_UnscaledTime + time;
-        }
-        public override bool keepWaiting => Time.s_UnscaledTime + 1e-5 < m_Until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
 
     /// <summary>
     /// An operation finishing over frames. The engine calls Tick() once a frame (at the frame's start) on operations
@@ -84,14 +47,6 @@ namespace UnityEngine
         public virtual bool isDone => m_IsDone;
         public virtual float progress => m_IsDone ? 1f : m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        /// <summary>Raised when done; a handler added after that is called at once, as in Unity.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add { if (isDone) value?.Invoke(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
 
         /// <summary>Called once a frame while tracked; return true when finished.</summary>
         internal virtual bool Tick() { Complete(); return true; }

@@ -41,8 +41,6 @@ namespace StandIn
             return t.m_GameObject;
         }
 
-        internal static bool IsLive(GameObject go) => !go.m_Destroyed && !RootOf(go).m_Template;
-
         /// <summary>Active in a live scene and not being destroyed: its components get messages.</summary>
         internal static bool IsRunning(GameObject go)
         {
@@ -56,8 +54,6 @@ namespace StandIn
                 t = t.m_Parent;
             }
         }
-
-        internal static int RootIndex(Transform t) => Roots.IndexOf(t.m_GameObject);
 
         /// <summary>Every live object, roots in creation order, depth first.</summary>
         internal static IEnumerable<GameObject> AllLive()
@@ -135,9 +131,6 @@ namespace StandIn
                 if (type == typeof(RectTransform) && !(go.transform is RectTransform)) return UseRectTransform(go);
                 return go.transform.GetType() == type ? go.transform : null;
             }
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && go.GetComponent(rt) == null) AddComponent(go, rt);
             if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.GetComponent(type) != null)
             {
                 Debug.LogError("Can't add component '" + type.Name + "' to " + go.name + " because it disallows multiple components of the same type.");

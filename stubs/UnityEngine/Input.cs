@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
 
     public struct Touch
     {
@@ -17,19 +16,11 @@ namespace UnityEngine
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public float pressure { get; set; }
-        public TouchType type { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+        None = 0, A = 97, R = 114,
     }
 
     public static class Input
@@ -45,12 +36,7 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, int> s_KeyDownFrame = new Dictionary<KeyCode, int>();
         static readonly Dictionary<KeyCode, int> s_KeyUpFrame = new Dictionary<KeyCode, int>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
-        public static bool mousePresent => true;
         public static Vector3 mousePosition => s_MousePosition;
-        public static bool anyKey => s_Held || s_Keys.Count > 0;
-        public static bool anyKeyDown => s_DownFrame == Time.frameCount || s_KeyDownFrame.ContainsValue(Time.frameCount);
 
         public static bool GetMouseButton(int button) => button == 0 && s_Held;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_DownFrame == Time.frameCount;
@@ -71,19 +57,8 @@ namespace UnityEngine
                 deltaTime = Time.unscaledDeltaTime,
             };
         }
-        public static Touch[] touches
-        {
-            get { var list = new Touch[touchCount]; if (list.Length > 0) list[0] = GetTouch(0); return list; }
-        }
 
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key) || (key == KeyCode.Mouse0 && s_Held);
         public static bool GetKeyDown(KeyCode key) => s_KeyDownFrame.TryGetValue(key, out var f) && f == Time.frameCount;
-        public static bool GetKeyUp(KeyCode key) => s_KeyUpFrame.TryGetValue(key, out var f) && f == Time.frameCount;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
 
         /// <summary>Frame start: moves apply; then at most one press/release (and one key change) per frame.</summary>
         internal static void BeginFrame()

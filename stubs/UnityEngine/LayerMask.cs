@@ -11,13 +11,9 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName) => TagManager.NameToLayer(layerName);
-        public static string LayerToName(int layer) => TagManager.LayerToName(layer);
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -73,12 +69,6 @@ namespace UnityEngine
         {
             if (s_Layers == null) Load();
             return Array.IndexOf(s_Layers, name);
-        }
-
-        internal static string LayerToName(int layer)
-        {
-            if (s_Layers == null) Load();
-            return layer >= 0 && layer < 32 ? s_Layers[layer] ?? "" : "";
         }
     }
 }

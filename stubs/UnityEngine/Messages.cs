@@ -52,8 +52,6 @@ namespace StandIn
             return value != null ? oneArg ?? noArg : noArg ?? oneArg;
         }
 
-        internal static bool Has(Type type, string name) => FindNoArg(type, name) != null;
-
         /// <summary>Calls the parameterless message if the object has it. Exceptions are logged, as in Unity.</summary>
         internal static bool Call(Object target, string name)
         {

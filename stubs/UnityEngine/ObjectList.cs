@@ -18,9 +18,6 @@ namespace StandIn
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-        /// <summary>A prefab: an inactive-in-no-scene template whose root is named after the file ('.' is the root).</summary>
-        internal static GameObject LoadPrefab(string file) => LoadPrefab(Path.GetFileNameWithoutExtension(file), File.ReadAllLines(file), Path.GetFileName(file));
-
         internal static GameObject LoadPrefab(string name, string[] lines, string label)
         {
             Engine.BuildingTemplates++;

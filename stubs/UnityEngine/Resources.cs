@@ -104,7 +104,6 @@ namespace UnityEngine
 
         /// <summary>Every asset in the folder at path and below (or the asset at path), in path order.</summary>
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var list = new List<Object>();
@@ -129,19 +128,11 @@ namespace UnityEngine
 
         /// <summary>Done on the next frame, its asset loaded then.</summary>
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var request = new ResourceRequest { m_Path = path, m_Type = type };
             Scheduler.Track(request);
             return request;
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            Scheduler.Track(op);
-            return op;
         }
 
         /// <summary>Forgets the loaded asset (not a GameObject), so that a later Load gives a fresh one.</summary>

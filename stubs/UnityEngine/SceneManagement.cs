@@ -8,7 +8,7 @@ using StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     internal sealed class SceneData
     {
@@ -23,32 +23,11 @@ namespace UnityEngine.SceneManagement
     {
         readonly SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
-        internal SceneData Data => m_Data;
 
         public string name => m_Data?.Name;
-        public string path => m_Data == null || m_Data.BuildIndex < 0 ? "" : "Assets/Scenes/" + m_Data.Name + ".unity";
         public int buildIndex => m_Data?.BuildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.IsLoaded;
         public int handle => m_Data?.Handle ?? 0;
-        public bool IsValid() => m_Data != null;
-        public int rootCount => GetRootGameObjects().Length;
 
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            GetRootGameObjects(list);
-            return list.ToArray();
-        }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            if (m_Data == null) return;
-            foreach (var go in Engine.Roots)
-                if (go.m_Scene == m_Data && !go.m_Destroyed) rootGameObjects.Add(go);
-        }
-
-        public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-        public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public bool Equals(Scene other) => m_Data == other.m_Data;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -96,37 +75,8 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static int sceneCount => s_Loaded.Count;
-        public static int sceneCountInBuildSettings => BuildList.Count;
-
         public static Scene GetActiveScene() => new Scene(ActiveData);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.Data == null || !scene.Data.IsLoaded) return false;
-            var old = GetActiveScene();
-            s_Active = scene.Data;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var s in s_Loaded) if (s.Name == name) return new Scene(s);
-            return default;
-        }
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in s_Loaded) if (s.BuildIndex == buildIndex) return new Scene(s);
-            return default;
-        }
 
-        /// <summary>Loads at the start of the next frame, as Unity does.</summary>
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            if (Resolve(sceneName) == null) return;
-            s_Pending = (sceneName, mode);
-        }
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -134,20 +84,12 @@ namespace UnityEngine.SceneManagement
             if (name != null) s_Pending = (name, mode);
         }
 
-        /// <summary>Progress 0.9 on the next frame; the frame after (once allowSceneActivation) the scene loads and it is done.</summary>
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (Resolve(sceneName) == null) return null;
             var op = new SceneLoadOperation { Name = sceneName, Mode = mode };
             Scheduler.Track(op);
             return op;
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            var name = NameOf(sceneBuildIndex);
-            return name == null ? null : LoadSceneAsync(name, mode);
         }
 
         sealed class SceneLoadOperation : AsyncOperation

@@ -14,7 +14,7 @@ namespace StandIn
     {
         const double Eps = 1e-5;
 
-        enum Wait { NextFrame, Seconds, Custom, Async, Child, EndOfFrame }
+        enum Wait { NextFrame, Seconds, Async, Child, EndOfFrame }
 
         sealed class InvokeEntry
         {
@@ -129,7 +129,6 @@ namespace StandIn
             {
                 case WaitForSeconds w: kind = Wait.Seconds; co.m_ResumeTime = Time.s_Time + w.m_Seconds; break;
                 case WaitForEndOfFrame _: kind = Wait.EndOfFrame; break;
-                case CustomYieldInstruction _: kind = Wait.Custom; break;
                 case AsyncOperation _: kind = Wait.Async; break;
                 case Coroutine child: kind = WaitOn(co, child); break;
                 case IEnumerator nested:
@@ -170,10 +169,6 @@ namespace StandIn
                 case Wait.Seconds: return Time.s_FrameCount >= co.m_ResumeFrame && Time.s_Time + Eps >= co.m_ResumeTime;
                 case Wait.Async: return Time.s_FrameCount >= co.m_ResumeFrame && ((AsyncOperation)co.m_Wait).isDone;
                 case Wait.Child: return co.m_Child == null || co.m_Child.m_Done;
-                case Wait.Custom:
-                    if (Time.s_FrameCount < co.m_ResumeFrame) return false;
-                    try { return !((CustomYieldInstruction)co.m_Wait).keepWaiting; }
-                    catch (Exception e) { Debug.LogException(e); Finish(co); return false; }
                 default: return false;
             }
         }
@@ -189,21 +184,9 @@ namespace StandIn
             }
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in s_Coroutines.ToArray())
-                if (co.m_Owner == owner && co.m_Routine == routine) Finish(co);
-        }
-
         internal static void Stop(MonoBehaviour owner, Coroutine routine)
         {
             if (routine != null && routine.m_Owner == owner) Finish(routine);
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (var co in s_Coroutines.ToArray())
-                if (co.m_Owner == owner && co.m_MethodName == methodName) Finish(co);
         }
 
         internal static void StopAll(MonoBehaviour owner)
@@ -223,13 +206,6 @@ namespace StandIn
             foreach (var e in s_Invokes)
                 if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method)) e.Cancelled = true;
             s_Invokes.RemoveAll(e => e.Cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (var e in s_Invokes)
-                if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method)) return true;
-            return false;
         }
 
         static void RunInvokes()
