@@ -84,14 +84,13 @@ namespace StandIn
 
         static void Apply(GameObject go, List<string> items, string where)
         {
-            var listed = new HashSet<Component>();
             foreach (var item in items)
             {
                 int eq = item.IndexOf('='), paren = item.IndexOf('(');
                 try
                 {
                     if (eq >= 0 && (paren < 0 || eq < paren)) ApplySetting(go, item.Substring(0, eq), item.Substring(eq + 1), where);
-                    else AddListed(go, item, paren, listed, where);
+                    else AddListed(go, item, paren, where);
                 }
                 catch (Exception e) when (!(e is OutOfMemoryException))
                 {
@@ -121,7 +120,7 @@ namespace StandIn
             }
         }
 
-        static void AddListed(GameObject go, string item, int paren, HashSet<Component> listed, string where)
+        static void AddListed(GameObject go, string item, int paren, string where)
         {
             string typeName = (paren < 0 ? item : item.Substring(0, paren)).Trim();
             string args = null;
@@ -137,14 +136,9 @@ namespace StandIn
             {
                 var type = TypeResolver.Resolve(typeName, typeof(Component));
                 if (type == null) { Debug.LogError(where + ": unknown component " + typeName); return; }
-                // A component that RequireComponent already added (not listed itself) is the one listed now.
-                comp = null;
-                foreach (var c in go.m_Components)
-                    if (c.GetType() == type && !listed.Contains(c)) { comp = c; break; }
-                if (comp == null) comp = go.AddComponent(type);
+                comp = go.AddComponent(type);
                 if (comp == null) return;
             }
-            listed.Add(comp);
             if (args == null) return;
             foreach (var assignment in Split(args, ';', false))
             {
