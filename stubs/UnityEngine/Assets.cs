@@ -1,4 +1,4 @@
-// Stand-in for Unity's API: the asset types Resources returns: TextAsset, Texture, Texture2D, Sprite, AudioClip,
+// Stand-in for Unity's API: the asset types Resources returns: TextAsset, Sprite, AudioClip,
 // RuntimeAnimatorController and AnimationClip (art and sound are blank placeholders; see Resources.cs for the kinds).
 using System;
 using System.Text;
@@ -22,43 +22,11 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-        /// <summary>The size from a PNG header; null for other data.</summary>
-        internal static (int w, int h)? ImageSize(byte[] data)
-        {
-            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return null;
-            int w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-            int h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            return (w, h);
-        }
-    }
-
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; }
-        public Vector2 pivot { get; internal set; }
-        public float pixelsPerUnit { get; internal set; } = 100f;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
-    }
+    public class Sprite : Object { }
 
     public class AudioClip : Object
     {
         public float length { get; internal set; } = 1f;
-        public int frequency { get; internal set; } = 44100;
-        public int channels { get; internal set; } = 1;
 
         /// <summary>A clip named after the file; its length from a WAV header, else 1 s.</summary>
         internal static AudioClip FromFile(string name, byte[] data)
@@ -80,8 +48,6 @@ namespace UnityEngine
                     }
                     else if (id == "data" && rate > 0 && ch > 0 && bits > 0)
                     {
-                        clip.frequency = rate;
-                        clip.channels = ch;
                         clip.length = (float)size / (rate * ch * (bits / 8));
                         break;
                     }

@@ -83,25 +83,21 @@ namespace StandIn
             }
             else
             {
-                Send(ga, ca, "OnCollisionEnter2D", Contact(ca, cb, gb));
-                Send(gb, cb, "OnCollisionEnter2D", Contact(cb, ca, ga));
+                Send(ga, ca, "OnCollisionEnter2D", Contact(cb, gb));
+                Send(gb, cb, "OnCollisionEnter2D", Contact(ca, ga));
             }
             return true;
         }
 
         static Collider2D ColliderOf(GameObject go) => go.GetComponent<Collider2D>() ?? go.GetComponentInChildren<Collider2D>();
 
-        static Collision2D Contact(Collider2D self, Collider2D other, GameObject otherObject)
+        static Collision2D Contact(Collider2D other, GameObject otherObject)
         {
             var rb = other != null ? other.attachedRigidbody : otherObject.GetComponent<Rigidbody2D>();
-            var myRb = self != null ? self.attachedRigidbody : null;
             return new Collision2D
             {
                 collider = other,
-                otherCollider = self,
                 rigidbody = rb,
-                otherRigidbody = myRb,
-                relativeVelocity = (rb != null ? rb.velocity : Vector2.zero) - (myRb != null ? myRb.velocity : Vector2.zero),
                 fallbackGameObject = otherObject,
             };
         }

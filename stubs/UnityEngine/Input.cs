@@ -8,14 +8,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     public enum KeyCode
@@ -50,12 +44,7 @@ namespace UnityEngine
             TouchPhase phase = s_DownFrame == Time.frameCount ? TouchPhase.Began
                 : s_UpFrame == Time.frameCount ? TouchPhase.Ended
                 : pos != s_PreviousPosition ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch
-            {
-                fingerId = 0, position = pos, rawPosition = pos, phase = phase, tapCount = 1, pressure = 1f,
-                deltaPosition = phase == TouchPhase.Began ? Vector2.zero : pos - s_PreviousPosition,
-                deltaTime = Time.unscaledDeltaTime,
-            };
+            return new Touch { position = pos, phase = phase };
         }
 
         public static bool GetKeyDown(KeyCode key) => s_KeyDownFrame.TryGetValue(key, out var f) && f == Time.frameCount;

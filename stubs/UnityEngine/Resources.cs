@@ -1,6 +1,6 @@
 // Stand-in for Unity's API: UnityEngine.Resources. Reads <dataPath>/Resources by path without extension ('/'-separated);
 // the file's extension gives the asset: .objects GameObject (a prefab template), .json .txt .bytes .csv .xml TextAsset,
-// .png .jpg Sprite (Texture2D when asked for one), .wav .ogg .mp3 AudioClip, .controller RuntimeAnimatorController,
+// .png .jpg Sprite, .wav .ogg .mp3 AudioClip, .controller RuntimeAnimatorController,
 // .ttf .otf Font. An asset is loaded once and then shared, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -58,12 +58,11 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>The asset type the file gives when asked for wanted (a picture is a Texture2D when one is asked for); null if none.</summary>
+        /// <summary>The asset type the file gives when asked for wanted; null if none.</summary>
         internal static Type KindFor(string file, Type wanted)
         {
             var kind = KindOf(file);
             if (kind == null) return null;
-            if (kind == typeof(Sprite) && wanted != typeof(Object) && typeof(Texture).IsAssignableFrom(wanted)) kind = typeof(Texture2D);
             return wanted.IsAssignableFrom(kind) ? kind : null;
         }
 
@@ -77,13 +76,7 @@ namespace UnityEngine
                 return ObjectList.LoadPrefab(name, text, fileName);
             }
             if (kind == typeof(TextAsset)) return new TextAsset(data) { name = name };
-            if (kind == typeof(Texture2D) || kind == typeof(Sprite))
-            {
-                var size = Texture2D.ImageSize(data) ?? (4, 4);
-                var tex = new Texture2D(size.w, size.h) { name = name };
-                if (kind == typeof(Texture2D)) return tex;
-                return Sprite.Create(tex, new Rect(0f, 0f, size.w, size.h), new Vector2(0.5f, 0.5f));
-            }
+            if (kind == typeof(Sprite)) return new Sprite { name = name };
             if (kind == typeof(AudioClip)) return AudioClip.FromFile(name, data);
             if (kind == typeof(RuntimeAnimatorController)) return RuntimeAnimatorController.FromText(name, new TextAsset(data).text);
             if (kind == typeof(Font)) return new Font(name);

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         internal string name;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public float speed { get; internal set; }
         public bool IsName(string n) => name != null && (n == name || n == "Base Layer." + name);
     }
 
@@ -43,8 +41,6 @@ namespace UnityEngine
             return new AnimatorStateInfo
             {
                 name = _state,
-                length = len,
-                speed = speed,
                 normalizedTime = _startNormalized + (Time.time - _playTime) * speed / len,
             };
         }

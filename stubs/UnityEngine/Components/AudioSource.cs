@@ -6,7 +6,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public float time;
         bool _playing, _paused;
         float _startTime;
 
@@ -17,7 +16,7 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null) return;
-            _playing = true; _paused = false; _startTime = Time.time; time = 0;
+            _playing = true; _paused = false; _startTime = Time.time;
             StandIn.Driver.PlayedSounds.Add(clip.name);
         }
 
@@ -26,6 +25,6 @@ namespace UnityEngine
             if (oneShot != null) StandIn.Driver.PlayedSounds.Add(oneShot.name);
         }
 
-        public void Stop() { _playing = false; _paused = false; time = 0; }
+        public void Stop() { _playing = false; _paused = false; }
     }
 }
