@@ -8,20 +8,18 @@ namespace MEC
 {
     internal sealed class FloatCoroutines
     {
-        sealed class Entry { public IEnumerator<float> Routine; public float ResumeAt; public int Id; public bool Dead; }
+        sealed class Entry { public IEnumerator<float> Routine; public float ResumeAt; public bool Dead; }
 
         readonly List<Entry> _entries = new List<Entry>();
-        static int _nextId = 1;
 
         public float LocalTime { get; private set; }
         public float DeltaTime { get; private set; }
 
         // Runs the coroutine up to its first yield at once, as MEC does.
-        public int Run(IEnumerator<float> routine)
+        public void Run(IEnumerator<float> routine)
         {
-            var e = new Entry { Routine = routine, Id = _nextId++ };
+            var e = new Entry { Routine = routine };
             if (Step(e)) _entries.Add(e);
-            return e.Id;
         }
 
         public void Tick(float deltaTime)

@@ -5,11 +5,7 @@ using UnityEngine;
 
 namespace MEC
 {
-    public struct CoroutineHandle
-    {
-        internal readonly int Id;
-        internal CoroutineHandle(int id) { Id = id; }
-    }
+    public struct CoroutineHandle { }
 
     public class Timing : MonoBehaviour
     {
@@ -19,8 +15,11 @@ namespace MEC
         public static Timing Instance => Runner.Ensure(ref _instance, "[MEC Timing]");
         public static float WaitForOneFrame => float.NegativeInfinity;
 
-        public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine) =>
-            coroutine == null ? new CoroutineHandle() : new CoroutineHandle(Instance.Coroutines.Run(coroutine));
+        public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
+        {
+            if (coroutine != null) Instance.Coroutines.Run(coroutine);
+            return new CoroutineHandle();
+        }
 
         void Update() => Coroutines.Tick(Time.deltaTime);
         void OnDestroy() { if (_instance == this) _instance = null; }

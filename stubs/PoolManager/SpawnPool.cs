@@ -10,7 +10,6 @@ namespace PathologicalGames
         public Transform prefab;
         public GameObject prefabGO;
         public int preloadAmount = 1;
-        public SpawnPool spawnPool;
 
         internal readonly List<Transform> _spawned = new List<Transform>();
         internal readonly List<Transform> _despawned = new List<Transform>();
@@ -40,7 +39,6 @@ namespace PathologicalGames
         {
             if (Find(prefabPool.prefab) != null) return;
             if (prefabPool.prefabGO == null) prefabPool.prefabGO = prefabPool.prefab.gameObject;
-            prefabPool.spawnPool = this;
             _pools.Add(prefabPool);
             while (prefabPool.totalCount < prefabPool.preloadAmount)
             {
