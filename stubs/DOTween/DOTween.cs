@@ -28,20 +28,20 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
             Add(new TweenerCore<float>(() => getter(), v => setter(v), endValue, duration,
-                (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
+                (a, b, k) => a + (b - a) * k, (a, b) => a + b));
 
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
             Add(new TweenerCore<Vector3>(() => getter(), v => setter(v), endValue, duration,
-                (a, b, k) => a + (b - a) * k, (a, b) => a + b, (a, b) => a - b));
+                (a, b, k) => a + (b - a) * k, (a, b) => a + b));
 
         public static Sequence Sequence() => Add(new Sequence());
 
         // Kills the tweens whose target or id is the given object; returns how many.
-        public static int Kill(object targetOrId, bool complete = false)
+        public static int Kill(object targetOrId)
         {
             int n = 0;
             foreach (var t in Tweens.ToArray())
-                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
+                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(); n++; }
             return n;
         }
 
@@ -57,8 +57,6 @@ namespace DG.Tweening
             Tweens.Add(t);
             return t;
         }
-
-        // A tween put into a sequence is ticked by the sequence, not by the runner.
 
         internal static void Forget(DOTweenComponent runner)
         {

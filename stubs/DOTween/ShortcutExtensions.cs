@@ -18,8 +18,6 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, float endValue, float duration) =>
             t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        // Euler angles are interpolated as they are (no shortest-path search).
-
         public static Tweener DORotate(this Rigidbody2D rb, float endValue, float duration) =>
             On(DOTween.To(() => rb.rotation, v => rb.MoveRotation(v), endValue, duration), rb);
 
@@ -29,6 +27,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration) =>
             On(DOTween.To(() => r.color.a, a => { var c = r.color; c.a = a; r.color = c; }, endValue, duration), r);
 
-        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+        public static int DOKill(this Component target) => DOTween.Kill(target);
     }
 }

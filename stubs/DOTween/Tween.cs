@@ -7,63 +7,41 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
     {
-        public TweenCallback onUpdate, onComplete, onKill, onStart, onStepComplete;
+        public TweenCallback onUpdate, onComplete, onStepComplete;
         public object target;
         public object id;
-        public float timeScale = 1f;
 
-        internal float delay;
         internal float duration;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
         internal Ease ease = Ease.OutQuad;
-        internal bool isIndependentUpdate, autoKill = true, isRelative;
-        internal bool active = true, playing = true, started, completed;
-        internal Sequence sequenceParent;
-        float _delayElapsed, _elapsed;
+        internal bool isIndependentUpdate, isRelative;
+        internal bool active = true, started;
+        float _elapsed;
 
-        // The whole length after the delay: -1 for endless loops.
+        // The whole length: -1 for endless loops.
         internal float FullDuration => loops < 0 ? -1f : duration * loops;
 
-        public void Kill(bool complete = false)
+        public void Kill()
         {
-            if (!active) return;
-            if (complete) Complete();
-            if (!active) return;
             active = false;
-            onKill?.Invoke();
         }
 
-        // Goes to the end at once, firing the callbacks still due.
-        public void Complete()
-        {
-            if (!active || completed || loops < 0) return;
-            _delayElapsed = delay;
-            Goto(FullDuration);
-        }
-
-        // One frame of the runner (or of a parent sequence).
+        // One frame of the runner.
         internal void Tick(float dt)
         {
-            if (!active || !playing || completed) return;
-            dt *= timeScale;
-            if (_delayElapsed < delay)
-            {
-                _delayElapsed += dt;
-                if (_delayElapsed < delay) return;
-                dt = _delayElapsed - delay;
-            }
+            if (!active) return;
             Goto(_elapsed + dt);
         }
 
-        // Moves to time t after the delay, applying values and firing callbacks.
+        // Moves to time t, applying values and firing callbacks.
         internal void Goto(float t)
         {
-            if (!active || completed) return;
+            if (!active) return;
             float full = FullDuration;
             if (full >= 0 && t > full) t = full;
             if (t < 0) t = 0;
@@ -71,7 +49,6 @@ namespace DG.Tweening
             {
                 started = true;
                 Startup();
-                onStart?.Invoke();
             }
             int prevLoop = duration > 0 ? (int)(_elapsed / duration) : 0;
             _elapsed = t;
@@ -86,9 +63,8 @@ namespace DG.Tweening
             for (int i = 0; i < stepsDone && active; i++) onStepComplete?.Invoke();
             if (done && active)
             {
-                completed = true;
                 onComplete?.Invoke();
-                if (autoKill && sequenceParent == null) Kill();
+                Kill();
             }
         }
 
@@ -105,14 +81,14 @@ namespace DG.Tweening
         readonly Func<T> _getter;
         readonly Action<T> _setter;
         readonly Func<T, T, float, T> _lerp;
-        readonly Func<T, T, T> _add, _sub;
+        readonly Func<T, T, T> _add;
         T _endValue, _start, _end;
 
         internal TweenerCore(Func<T> getter, Action<T> setter, T endValue, float duration,
-            Func<T, T, float, T> lerp, Func<T, T, T> add, Func<T, T, T> sub)
+            Func<T, T, float, T> lerp, Func<T, T, T> add)
         {
             _getter = getter; _setter = setter; _endValue = endValue; this.duration = duration;
-            _lerp = lerp; _add = add; _sub = sub;
+            _lerp = lerp; _add = add;
         }
 
         internal override void Startup()
@@ -126,23 +102,17 @@ namespace DG.Tweening
             float k = duration > 0 ? pos / duration : 1f;
             T from = _start, to = _end;
             if (loopType == LoopType.Yoyo && loop % 2 == 1) { from = _end; to = _start; }
-            if (loopType == LoopType.Incremental && loop > 0)
-            {
-                var change = _sub(_end, _start);
-                for (int i = 0; i < loop; i++) { from = _add(from, change); to = _add(to, change); }
-            }
             _setter(_lerp(from, to, EaseManager.Evaluate(ease, k)));
         }
     }
 
-    // Tweens, intervals and callbacks placed on one timeline.
+    // Intervals and callbacks placed on one timeline.
     public sealed class Sequence : Tween
     {
-        readonly List<KeyValuePair<float, Tween>> _tweens = new List<KeyValuePair<float, Tween>>();
         readonly List<KeyValuePair<float, TweenCallback>> _callbacks = new List<KeyValuePair<float, TweenCallback>>();
         float _pos = -1f;
 
-        internal Sequence() { ease = Ease.Linear; }
+        internal Sequence() { }
 
         public Sequence AppendInterval(float interval) { duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) => InsertCallback(duration, callback);
@@ -157,32 +127,10 @@ namespace DG.Tweening
 
         internal override void ApplyAt(float pos, int loop)
         {
-            if (pos < _pos) // a new loop (Restart): the nested tweens start over
-            {
-                foreach (var kv in _tweens) kv.Value.ResetForLoop();
-                _pos = -1f;
-            }
-            foreach (var kv in _tweens.ToArray())
-                if (pos >= kv.Key) kv.Value.TickTo(pos - kv.Key);
+            if (pos < _pos) _pos = -1f; // a new loop (Restart): the callbacks come again
             foreach (var kv in _callbacks.ToArray())
                 if (kv.Key > _pos && kv.Key <= pos && active) kv.Value?.Invoke();
             _pos = pos;
-        }
-    }
-
-    static class TweenNesting
-    {
-        // A nested tween follows its sequence's clock: its delay first, then its own timeline.
-        internal static void TickTo(this Tween t, float local)
-        {
-            if (!t.active || t.completed) return;
-            t.Goto(Math.Max(0, local - t.delay));
-        }
-
-        internal static void ResetForLoop(this Tween t)
-        {
-            t.completed = false;
-            t.Goto(0);
         }
     }
 }
