@@ -46,7 +46,6 @@ namespace UnityEngine
 
         public virtual bool isDone => m_IsDone;
         public virtual float progress => m_IsDone ? 1f : m_Progress;
-        public bool allowSceneActivation { get; set; } = true;
 
         /// <summary>Called once a frame while tracked; return true when finished.</summary>
         internal virtual bool Tick() { Complete(); return true; }

@@ -101,7 +101,7 @@ namespace UnityEngine.SceneManagement
             internal override bool Tick()
             {
                 m_Ticks++;
-                if (m_Ticks == 1 || !allowSceneActivation) { m_Progress = 0.9f; return false; }
+                if (m_Ticks == 1) { m_Progress = 0.9f; return false; }
                 LoadNow(Name, Mode);
                 Complete();
                 return true;

@@ -34,17 +34,17 @@ namespace UnityEngine
         {
             readonly ParticleSystem _p;
             internal MainModule(ParticleSystem p) { _p = p; }
-            public float duration { get => _p.duration; set => _p.duration = value; }
-            public bool loop { get => _p.loop; set => _p.loop = value; }
-            public float startLifetimeMultiplier { get => _p.startLifetime; set => _p.startLifetime = value; }
-            public float startDelayMultiplier { get => _p.startDelay; set => _p.startDelay = value; }
+            public float duration => _p.duration;
+            public bool loop => _p.loop;
+            public float startLifetimeMultiplier => _p.startLifetime;
+            public float startDelayMultiplier => _p.startDelay;
         }
 
         public struct EmissionModule
         {
             readonly ParticleSystem _p;
             internal EmissionModule(ParticleSystem p) { _p = p; }
-            public bool enabled { get => _p.emissionEnabled; set => _p.emissionEnabled = value; }
+            public bool enabled => _p.emissionEnabled;
         }
     }
 
