@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal bool m_Done;
         internal object m_Wait;                 // what the routine last yielded
         internal int m_ResumeFrame;             // earliest frame to resume

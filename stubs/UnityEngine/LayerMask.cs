@@ -6,24 +6,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    [Serializable]
     public struct LayerMask
     {
-        int m_Mask;
-
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
         public static int NameToLayer(string layerName) => TagManager.NameToLayer(layerName);
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 
     internal static class TagManager

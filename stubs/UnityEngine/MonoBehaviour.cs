@@ -11,7 +11,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            return Scheduler.StartCoroutine(this, routine, null);
+            return Scheduler.StartCoroutine(this, routine);
         }
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
 

@@ -193,25 +193,16 @@ namespace StandIn
                 var q = Numbers(text);
                 return q.Length == 4 ? new Quaternion(q[0], q[1], q[2], q[3]) : Quaternion.Euler(Vector(text, 0f));
             }
-            if (type == typeof(Color) || type == typeof(Color32))
+            if (type == typeof(Color))
             {
                 Color c;
                 if (text.StartsWith("#")) { if (!ColorUtility.TryParseHtmlString(text, out c)) throw new FormatException("bad color " + text); }
                 else
                 {
                     var v = Numbers(text);
-                    if (type == typeof(Color32) && Array.Exists(v, x => x > 1f))
-                        return new Color32((byte)v[0], (byte)v[1], (byte)v[2], v.Length > 3 ? (byte)v[3] : (byte)255);
                     c = new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f);
                 }
-                return type == typeof(Color32) ? (object)(Color32)c : c;
-            }
-            if (type == typeof(Rect)) { var v = Numbers(text); return new Rect(v[0], v[1], v[2], v[3]); }
-            if (type == typeof(LayerMask))
-            {
-                if (int.TryParse(text, NumberStyles.Integer, Inv, out int mask)) return (LayerMask)mask;
-                var names = Split(text, ',', false).ConvertAll(Unquote).ToArray();
-                return (LayerMask)LayerMask.GetMask(names);
+                return c;
             }
             Type element = type.IsArray ? type.GetElementType()
                 : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;

@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
         internal readonly int Handle = ++s_NextHandle;
         internal string Name;
         internal int BuildIndex;
-        internal bool IsLoaded;
     }
 
     public struct Scene : IEquatable<Scene>
@@ -51,7 +50,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_Active == null)
                 {
-                    s_Active = new SceneData { Name = "Untitled", BuildIndex = -1, IsLoaded = true };
+                    s_Active = new SceneData { Name = "Untitled", BuildIndex = -1 };
                     s_Loaded.Add(s_Active);
                 }
                 return s_Active;
@@ -144,18 +143,16 @@ namespace UnityEngine.SceneManagement
                     if (root.m_Scene != s_DontDestroy) Engine.DestroyNow(root);
                 foreach (var s in s_Loaded.ToArray())
                 {
-                    s.IsLoaded = false;
                     s_Loaded.Remove(s);
                     if (s.BuildIndex >= 0) sceneUnloaded?.Invoke(new Scene(s));
                 }
             }
-            var data = new SceneData { Name = name, BuildIndex = BuildList.IndexOf(name), IsLoaded = true };
+            var data = new SceneData { Name = name, BuildIndex = BuildList.IndexOf(name) };
             s_Loaded.Add(data);
             if (mode == LoadSceneMode.Single)
             {
                 var old = new Scene(s_Active);
                 s_Active = data;
-                Time.s_LevelLoadTime = Time.s_Time;
                 activeSceneChanged?.Invoke(old, new Scene(data));
             }
             var roots = ObjectList.LoadScene(Path.Combine(Application.dataPath, "Scenes", name + ".objects"));
@@ -172,7 +169,7 @@ namespace UnityEngine.SceneManagement
         internal static void MoveToDontDestroyOnLoad(GameObject root)
         {
             if (root.m_Template || root.m_Destroyed) return;
-            if (s_DontDestroy == null) s_DontDestroy = new SceneData { Name = "DontDestroyOnLoad", BuildIndex = -1, IsLoaded = true };
+            if (s_DontDestroy == null) s_DontDestroy = new SceneData { Name = "DontDestroyOnLoad", BuildIndex = -1 };
             root.m_Scene = s_DontDestroy;
         }
 

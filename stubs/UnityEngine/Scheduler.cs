@@ -94,14 +94,14 @@ namespace StandIn
         internal static void Track(AsyncOperation op) => s_Operations.Add(op);
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (Object.IsNull(owner) || owner.m_GameObject == null || !Engine.IsRunning(owner.m_GameObject))
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner?.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var co = new Coroutine { m_Owner = owner, m_Routine = routine };
             s_Coroutines.Add(co);
             Step(co);
             return co;
@@ -132,7 +132,7 @@ namespace StandIn
                 case AsyncOperation _: kind = Wait.Async; break;
                 case Coroutine child: kind = WaitOn(co, child); break;
                 case IEnumerator nested:
-                    var started = StartCoroutine(co.m_Owner, nested, null);
+                    var started = StartCoroutine(co.m_Owner, nested);
                     kind = started == null ? Wait.NextFrame : WaitOn(co, started);
                     break;
                 default: kind = Wait.NextFrame; break;

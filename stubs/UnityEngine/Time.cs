@@ -8,7 +8,6 @@ namespace UnityEngine
         internal static int s_FrameCount;
         internal static double s_Time;
         internal static double s_UnscaledTime;
-        internal static double s_LevelLoadTime;
         static float s_TimeScale = 1f;
 
         public static float deltaTime => FrameTime * s_TimeScale;
@@ -40,7 +39,6 @@ namespace UnityEngine
             s_FrameCount = 0;
             s_Time = 0;
             s_UnscaledTime = 0;
-            s_LevelLoadTime = 0;
             s_TimeScale = 1f;
             fixedDeltaTime = 0.02f;
         }

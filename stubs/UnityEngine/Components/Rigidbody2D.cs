@@ -17,7 +17,6 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         public RigidbodyInterpolation2D interpolation;
         public CollisionDetectionMode2D collisionDetectionMode;
-        bool _sleeping;
 
         // The body's position and rotation are its transform's world position and z rotation.
         public Vector2 position
@@ -46,7 +45,6 @@ namespace UnityEngine
         {
             float m = mass > 0 ? mass : 1f;
             velocity += mode == ForceMode2D.Impulse ? force / m : force / m * Time.fixedDeltaTime;
-            _sleeping = false;
         }
     }
 }
