@@ -127,12 +127,6 @@ public class AudioManager : SingletonBehaviour<AudioManager>
             _bgAudioSource.loop = loop;
             _bgAudioSource.Play();
         }
-        else if (loop)
-        {
-            _effectAudioSource.clip = clip;
-            _effectAudioSource.loop = true;
-            _effectAudioSource.Play();
-        }
         else
         {
             _effectAudioSource.PlayOneShot(clip);

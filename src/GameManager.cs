@@ -49,11 +49,6 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         foreach (Type type in Util.GetAttributeList(attributeType))
         {
-            if (type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type))
-            {
-                continue;
-            }
-
             LogUtil.Log("自动创建:" + type.Name);
             GameObject obj = new GameObject(type.Name);
             DontDestroyOnLoad(obj);

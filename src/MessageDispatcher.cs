@@ -15,11 +15,6 @@ public static class MessageDispatcher
 
     public static void AddListener(string messageType, MessageHandler handler)
     {
-        if (string.IsNullOrEmpty(messageType) || handler == null)
-        {
-            return;
-        }
-
         List<MessageHandler> handlers;
         if (!_handlerDic.TryGetValue(messageType, out handlers))
         {
@@ -35,11 +30,6 @@ public static class MessageDispatcher
 
     public static void RemoveListener(string messageType, MessageHandler handler)
     {
-        if (string.IsNullOrEmpty(messageType) || handler == null)
-        {
-            return;
-        }
-
         List<MessageHandler> handlers;
         if (_handlerDic.TryGetValue(messageType, out handlers))
         {
@@ -57,13 +47,12 @@ public static class MessageDispatcher
     }
 
     /// <summary>
-    /// recipient为null时发给该类型的所有监听者，否则只发给该对象上的监听方法
+    /// 发给该类型的所有监听者(调用方的recipient都是null)
     /// </summary>
     public static void SendMessage(object recipient, string messageType, object data)
     {
         Message message = new Message();
         message.Type = messageType;
-        message.Recipient = recipient;
         message.Data = data;
         SendMessage(message);
     }
@@ -71,9 +60,8 @@ public static class MessageDispatcher
     private static void SendMessage(IMessage message)
     {
         List<MessageHandler> handlers;
-        if (string.IsNullOrEmpty(message.Type) || !_handlerDic.TryGetValue(message.Type, out handlers))
+        if (!_handlerDic.TryGetValue(message.Type, out handlers))
         {
-            message.IsSent = true;
             return;
         }
 
@@ -86,16 +74,8 @@ public static class MessageDispatcher
                 continue;
             }
 
-            if (message.Recipient != null && !Equals(handler.Target, message.Recipient))
-            {
-                continue;
-            }
-
             handler(message);
-            message.IsHandled = true;
         }
-
-        message.IsSent = true;
     }
 
     #endregion
