@@ -33,12 +33,9 @@ public class AssetBundleLoader : BaseResourceLoader
 
         foreach (var item in _assetName2pathDic)
         {
-            if (!_cachedAssetDic.ContainsKey(item.Key))
-            {
-                CachedAssetInfo info = new CachedAssetInfo();
-                info.Name = item.Key;
-                _cachedAssetDic[item.Key] = info;
-            }
+            CachedAssetInfo info = new CachedAssetInfo();
+            info.Name = item.Key;
+            _cachedAssetDic[item.Key] = info;
         }
     }
 
@@ -48,32 +45,25 @@ public class AssetBundleLoader : BaseResourceLoader
         LogUtil.Log("开始加载atlas:" + atlasName);
 
         bool success = false;
-        if (!string.IsNullOrEmpty(atlasName))
+        AssetBundle bundle = GetBundle(GetBundleName(PathTool.SpriteAssetFolderPath_Relative + atlasName));
+        if (bundle != null)
         {
-            AssetBundle bundle = GetBundle(GetBundleName(PathTool.SpriteAssetFolderPath_Relative + atlasName));
-            if (bundle != null)
+            foreach (var obj in bundle.LoadAllAssets())
             {
-                foreach (var obj in bundle.LoadAllAssets())
+                CachedAssetInfo cachedInfo = GetCachedAssetInfo(obj.name);
+                if (cachedInfo == null)
                 {
-                    CachedAssetInfo cachedInfo = GetCachedAssetInfo(obj.name);
-                    if (cachedInfo == null)
-                    {
-                        LogUtil.LogError("加载图集图片失败,atlasName = " + atlasName + ",spriteName = " + obj.name);
-                        continue;
-                    }
-
-                    cachedInfo.AssetObject = obj;
-                    cachedInfo.LoadState = AssetLoadState.Loaded;
-                    cachedInfo.ResetAccessTime();
-                    ChangeGroup(cachedInfo, true, groupName);
+                    LogUtil.LogError("加载图集图片失败,atlasName = " + atlasName + ",spriteName = " + obj.name);
+                    continue;
                 }
 
-                success = true;
+                cachedInfo.AssetObject = obj;
+                cachedInfo.LoadState = AssetLoadState.Loaded;
+                cachedInfo.ResetAccessTime();
+                ChangeGroup(cachedInfo, true, groupName);
             }
-        }
-        else
-        {
-            LogUtil.LogWarning("加载atlas失败,atlas名字不能为空!");
+
+            success = true;
         }
 
         if (onComplete != null)

@@ -33,16 +33,6 @@ public abstract class BaseResourceLoader : MonoBehaviour
         string groupName, bool isPermanent)
     {
         Dictionary<string, UnityEngine.Object> dic = new Dictionary<string, UnityEngine.Object>();
-        if (assetNameList == null || assetNameList.Count <= 0)
-        {
-            if (onFinished != null)
-            {
-                onFinished(dic);
-            }
-
-            return;
-        }
-
         int total = assetNameList.Count;
         int finishedCount = 0;
         foreach (string assetName in assetNameList)
@@ -53,11 +43,7 @@ public abstract class BaseResourceLoader : MonoBehaviour
             {
                 if (success && info != null)
                 {
-                    if (!string.IsNullOrEmpty(groupName))
-                    {
-                        ChangeGroup(info, true, groupName);
-                    }
-
+                    ChangeGroup(info, true, groupName);
                     info.IsPermanent = info.IsPermanent || isPermanent;
                     dic[req.AssetName] = assetObj;
                 }
@@ -79,16 +65,6 @@ public abstract class BaseResourceLoader : MonoBehaviour
     /// </summary>
     public void LoadAtlasAsync(List<string> atlasNameList, string groupName, Action<bool> onComplete)
     {
-        if (atlasNameList == null || atlasNameList.Count <= 0)
-        {
-            if (onComplete != null)
-            {
-                onComplete(true);
-            }
-
-            return;
-        }
-
         int total = atlasNameList.Count;
         int finishedCount = 0;
         bool allSuccess = true;
@@ -141,11 +117,6 @@ public abstract class BaseResourceLoader : MonoBehaviour
     /// </summary>
     public void ReleaseAssetWithGroupName(string groupName, bool delay)
     {
-        if (string.IsNullOrEmpty(groupName))
-        {
-            return;
-        }
-
         if (delay)
         {
             StartCoroutine(DoReleaseAssetWithGroupNameDelay(groupName));
