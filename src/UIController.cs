@@ -64,6 +64,11 @@ public class UIController : SingletonBehaviour<UIController>
     {
         foreach (Type type in Util.GetInterfaceList(typeof(ISingletonWindow)))
         {
+            if (type.IsAbstract || type.IsInterface || !typeof(MonoBehaviour).IsAssignableFrom(type))
+            {
+                continue;
+            }
+
             GameObject obj = LoadWindowObj(type.Name, true);
             if (obj == null)
             {
@@ -116,13 +121,19 @@ public class UIController : SingletonBehaviour<UIController>
         window.WindowName = windowName;
         window.Args = args;
         window.OnLoadComplete = onComplete;
+        window.IsBackToDuplicatedWindow = isBackToDuplicatedWindow;
         window.IsShowLoading = isShowLoading;
+        window.IsHideAllFormerWindow = isHideAllFormerWindow;
         window.IsHideLastOneFormerWindow = isHideLastOneFormerWindow;
+        window.IsDestroyLastOneFormerWindow = isDestroyLastOneFormerWindow;
+        window.IsDestroyAllFormerWindow = isDestroyAllFormerWindow;
+        window.AutoPopupWindow = autoPopupWindow;
         LoadWindow(window);
     }
 
     private void LoadWindow(UIWindow window)
     {
+        window.LoadState = EWindowLoadState.Loading;
         if (window.IsShowLoading && Permanent_CircleLoading.instance)
         {
             Permanent_CircleLoading.instance.Show();
@@ -138,6 +149,7 @@ public class UIController : SingletonBehaviour<UIController>
                 Destroy(obj);
             }
 
+            window.LoadState = EWindowLoadState.None;
             CloseLoading(window);
             return;
         }
@@ -146,6 +158,9 @@ public class UIController : SingletonBehaviour<UIController>
         window.WindowObj = obj;
         window.TargetUIBase = uiBase;
         window.WindowType = uiBase.WindowType;
+        window.IsHideLastOneFormerWindow = window.IsHideLastOneFormerWindow || uiBase.IsHideLastOneFormerWindow;
+        window.IsHideAllFormerWindow = window.IsHideAllFormerWindow || uiBase.IsHideAllFormerWindow;
+        window.IsDestroyLastOneFormerWindow = window.IsDestroyLastOneFormerWindow || uiBase.IsDestroyFormerWindow;
 
         HandleFormerWindows(window);
 
@@ -157,6 +172,7 @@ public class UIController : SingletonBehaviour<UIController>
         uiBase.IsFocusWindow = true;
         uiBase.DoAutoLoadUIObj();
         uiBase.InitData(window.Args);
+        window.LoadState = EWindowLoadState.Loaded;
         CloseLoading(window);
 
         Action onLoadComplete = window.OnLoadComplete;
@@ -192,7 +208,7 @@ public class UIController : SingletonBehaviour<UIController>
     }
 
     /// <summary>
-    /// 新界面打开前处理之前的界面：隐藏或失去焦点
+    /// 新界面打开前处理之前的界面：销毁、隐藏或失去焦点
     /// </summary>
     private void HandleFormerWindows(UIWindow window)
     {
@@ -201,8 +217,27 @@ public class UIController : SingletonBehaviour<UIController>
             return;
         }
 
+        if (window.IsDestroyAllFormerWindow)
+        {
+            while (_windowList.Count > 0)
+            {
+                UIWindow former = _windowList[_windowList.Count - 1];
+                _windowList.RemoveAt(_windowList.Count - 1);
+                ReleaseWindow(former);
+            }
+
+            return;
+        }
+
         UIWindow lastWindow = _windowList[_windowList.Count - 1];
-        if (window.IsHideLastOneFormerWindow)
+        if (window.IsDestroyLastOneFormerWindow)
+        {
+            _windowList.Remove(lastWindow);
+            // 被销毁的界面隐藏的界面，改为在新界面关闭时恢复
+            window.HidedWindowList.AddRange(lastWindow.HidedWindowList);
+            ReleaseWindow(lastWindow);
+        }
+        else if (window.IsHideLastOneFormerWindow || window.IsHideAllFormerWindow)
         {
             if (lastWindow.WindowObj.activeSelf)
             {
@@ -217,6 +252,22 @@ public class UIController : SingletonBehaviour<UIController>
             lastWindow.TargetUIBase.IsFocusWindow = false;
             lastWindow.TargetUIBase.LoseFocus();
         }
+
+        if (window.IsHideAllFormerWindow)
+        {
+            foreach (UIWindow former in _windowList)
+            {
+                if (former == lastWindow || !former.WindowObj.activeSelf)
+                {
+                    continue;
+                }
+
+                former.TargetUIBase.IsFocusWindow = false;
+                former.TargetUIBase.Hide();
+                former.WindowObj.SetActive(false);
+                window.HidedWindowList.Add(former);
+            }
+        }
     }
 
     #endregion
@@ -229,13 +280,13 @@ public class UIController : SingletonBehaviour<UIController>
     public void ReturnBack(int depth = 1, Action onComplete = null, bool callLifeTimeMethod = true, bool allowNoWindow = false)
     {
         int targetIndex = _windowList.Count - 1 - depth;
-        if (targetIndex < 0)
+        if (targetIndex < 0 && !allowNoWindow)
         {
             LogUtil.LogError($"回退失败,没有可以回退到的界面,depth = {depth},count = {_windowList.Count}");
             return;
         }
 
-        DoReturnBack(targetIndex, onComplete, callLifeTimeMethod);
+        DoReturnBack(Math.Max(targetIndex, -1), onComplete, callLifeTimeMethod);
     }
 
     /// <summary>
@@ -264,9 +315,9 @@ public class UIController : SingletonBehaviour<UIController>
             ReleaseWindow(window);
         }
 
-        UIWindow target = _windowList[targetIndex];
+        UIWindow target = targetIndex >= 0 ? _windowList[targetIndex] : null;
         bool isTargetReshow = false;
-        if (!target.WindowObj.activeSelf)
+        if (target != null && !target.WindowObj.activeSelf)
         {
             target.WindowObj.SetActive(true);
             isTargetReshow = true;
@@ -287,16 +338,19 @@ public class UIController : SingletonBehaviour<UIController>
             }
         }
 
-        target.TargetUIBase.IsFocusWindow = true;
-        if (callLifeTimeMethod)
+        if (target != null)
         {
-            if (isTargetReshow)
+            target.TargetUIBase.IsFocusWindow = true;
+            if (callLifeTimeMethod)
             {
-                target.TargetUIBase.ReshowAndRefocus();
-            }
-            else
-            {
-                target.TargetUIBase.Refocus();
+                if (isTargetReshow)
+                {
+                    target.TargetUIBase.ReshowAndRefocus();
+                }
+                else
+                {
+                    target.TargetUIBase.Refocus();
+                }
             }
         }
 
@@ -316,12 +370,17 @@ public class UIController : SingletonBehaviour<UIController>
             window.TargetUIBase.AutoRelease();
         }
 
+        Action handleOnClose = window.HandleOnClose;
         if (window.WindowObj != null)
         {
             window.WindowObj.SetActive(false);
         }
 
         window.Release();
+        if (handleOnClose != null)
+        {
+            handleOnClose();
+        }
 
         if (FindWindowIndex(window.WindowName) < 0)
         {
