@@ -1,6 +1,7 @@
 // The short example that plays the Unity player's part: it loads the first scene, runs frames and
 // reads typed commands, one a line, from standard input. After each command it prints the lines of
-// the screen that changed; `screen` prints the whole screen. No game logic lives here.
+// the screen that changed; `screen` prints the whole screen. When it ends, whichever way, it tears the
+// game down as Unity does on quit. No game logic lives here.
 using System.Globalization;
 using StandIn;
 
@@ -53,6 +54,7 @@ while (!Driver.QuitCalled && (line = Console.ReadLine()) != null)
             Console.WriteLine(shown);
             continue;
         case "quit":
+            Driver.Quit();
             return;
         default:
             Console.WriteLine($"unknown command: {words[0]}");
@@ -67,3 +69,4 @@ while (!Driver.QuitCalled && (line = Console.ReadLine()) != null)
     }
     shown = now;
 }
+Driver.Quit();

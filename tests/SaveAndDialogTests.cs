@@ -62,6 +62,26 @@ public class SaveAndDialogTests
         Assert.Equal("您已经支持我们2次了！", Game.Text("Txt_AdsCount"));
     }
 
+    // The player run as its users run it, with these commands on its standard input.
+    static void Play(string commands)
+    {
+        Console.SetIn(new StringReader(commands));
+        System.Reflection.Assembly.Load("player").EntryPoint.Invoke(null, new object[] { new string[0] });
+    }
+
+    [Fact]
+    public void WhenThePlayerEndsTheChangesOfItsLastSecondAreOnDiskForTheNextStart()
+    {
+        Game.StartNew();
+        Play("wait 3\nclick Btn_FunnyBtns\nwait 0.1\nclick Btn_Support\nclick Btn_Support\nquit\n");
+        Assert.Contains("\"AdsCount\": 2", SavedFile());
+
+        // The game's own quit, from the tips after Delete archive, ends the player at once.
+        Play("wait 3\n" + string.Concat(Enumerable.Repeat("click Btn_QuadraClick\n", 4)) + "click Permanent_GoldenFinger/Btn_Close\n"
+            + "click Btn_DeleteArchive\nclick Permanent_Tips/Tran_OneBtn/Btn_Center\n");
+        Assert.Contains("\"AdsCount\": 0", SavedFile());
+    }
+
     static void ClickTimes(string path, int times)
     {
         for (int i = 0; i < times; i++) Game.Click(path, 0.1f);

@@ -57,6 +57,9 @@ namespace StandIn
             Frame();
         }
 
+        /// <summary>Ends the game as Unity does on quit: every object destroyed at once, with OnDisable and OnDestroy.</summary>
+        public static void Quit() => Engine.DestroyEverything();
+
         /// <summary>Runs one frame of 1/60 s.</summary>
         public static void Frame() => Scheduler.Frame();
 

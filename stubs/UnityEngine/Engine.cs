@@ -288,7 +288,7 @@ namespace StandIn
             c.m_Destroyed = true;
         }
 
-        /// <summary>Driver.Start: destroys every object at once (OnDisable, OnDestroy as on quit) and clears the queues.</summary>
+        /// <summary>Driver.Start and Driver.Quit: destroy every object at once (OnDisable, OnDestroy as on quit) and clear the queues.</summary>
         internal static void DestroyEverything()
         {
             foreach (var root in Roots.ToArray()) DestroyGameObject(root);
