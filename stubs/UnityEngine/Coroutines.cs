@@ -1,4 +1,4 @@
-// Stand-in for Unity's API: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
+// Stand-in for Unity's API: Coroutine, YieldInstruction, WaitForEndOfFrame,
 // AsyncOperation and ResourceRequest.
 using System;
 using System.Collections;
@@ -17,15 +17,9 @@ namespace UnityEngine
         internal bool m_Done;
         internal object m_Wait;                 // what the routine last yielded
         internal int m_ResumeFrame;             // earliest frame to resume
-        internal double m_ResumeTime;           // for WaitForSeconds (scaled time)
         internal Coroutine m_Child;             // nested coroutine waited on
         internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
         internal Coroutine() { }
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float m_Seconds;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }

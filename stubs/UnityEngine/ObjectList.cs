@@ -1,7 +1,9 @@
 // Stand-in for Unity's API: in place of Unity's scene and prefab files, the stand-in reads plain object lists
 // (.objects): one line a node, `path[: item item ...]`, items being components `Type` or `Type(member=value; ...)`
-// and `tag=`, `layer=`, `active=`, `pos=`, `rot=`, `scale=` (format: see CONTRACT/README). Values are parsed by the
-// member's type through reflection. Lines that cannot be applied are logged with Debug.LogError (file:line).
+// and `tag=`, `layer=`, `active=`, `pos=`, `rot=`, `scale=`. Names in a path are separated by '/' (`.` is a prefab's
+// root) and `#` starts a comment line. A value is a number, `x,y[,z]`, `"text"`, an enum name, a colour (`#RRGGBB[AA]`
+// or `r,g,b[,a]`), a list `a,b,...` or `@path` (an asset from Resources), parsed by the member's type through
+// reflection. Lines that cannot be applied are logged with Debug.LogError (file:line).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -35,24 +35,15 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static List<string> s_BuildList;
-        static readonly List<SceneData> s_Loaded = new List<SceneData>();
         static SceneData s_Active;
         static SceneData s_DontDestroy;
         static (string name, LoadSceneMode mode)? s_Pending;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         internal static SceneData ActiveData
         {
             get
             {
-                if (s_Active == null)
-                {
-                    s_Active = new SceneData { Name = "Untitled", BuildIndex = -1 };
-                    s_Loaded.Add(s_Active);
-                }
+                if (s_Active == null) s_Active = new SceneData { Name = "Untitled", BuildIndex = -1 };
                 return s_Active;
             }
         }
@@ -132,29 +123,16 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>Single: destroys every object not kept with DontDestroyOnLoad; then builds the scene's objects
-        /// (Awake and OnEnable run as they go live) and raises sceneLoaded.</summary>
+        /// (Awake and OnEnable run as they go live).</summary>
         internal static void LoadNow(string sceneName, LoadSceneMode mode)
         {
             var name = Resolve(sceneName);
             if (name == null) return;
             if (mode == LoadSceneMode.Single)
-            {
                 foreach (var root in Engine.Roots.ToArray())
                     if (root.m_Scene != s_DontDestroy) Engine.DestroyNow(root);
-                foreach (var s in s_Loaded.ToArray())
-                {
-                    s_Loaded.Remove(s);
-                    if (s.BuildIndex >= 0) sceneUnloaded?.Invoke(new Scene(s));
-                }
-            }
             var data = new SceneData { Name = name, BuildIndex = BuildList.IndexOf(name) };
-            s_Loaded.Add(data);
-            if (mode == LoadSceneMode.Single)
-            {
-                var old = new Scene(s_Active);
-                s_Active = data;
-                activeSceneChanged?.Invoke(old, new Scene(data));
-            }
+            if (mode == LoadSceneMode.Single) s_Active = data;
             var roots = ObjectList.LoadScene(Path.Combine(Application.dataPath, "Scenes", name + ".objects"));
             foreach (var root in roots)
             {
@@ -163,7 +141,6 @@ namespace UnityEngine.SceneManagement
                 Engine.Roots.Add(root);
             }
             foreach (var root in roots) Engine.Refresh(root);
-            sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
         internal static void MoveToDontDestroyOnLoad(GameObject root)
@@ -176,7 +153,6 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             s_BuildList = null;
-            s_Loaded.Clear();
             s_Active = null;
             s_DontDestroy = null;
             s_Pending = null;

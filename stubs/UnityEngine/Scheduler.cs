@@ -14,7 +14,7 @@ namespace StandIn
     {
         const double Eps = 1e-5;
 
-        enum Wait { NextFrame, Seconds, Async, Child, EndOfFrame }
+        enum Wait { NextFrame, Async, Child, EndOfFrame }
 
         sealed class InvokeEntry
         {
@@ -127,7 +127,6 @@ namespace StandIn
             Wait kind;
             switch (y)
             {
-                case WaitForSeconds w: kind = Wait.Seconds; co.m_ResumeTime = Time.s_Time + w.m_Seconds; break;
                 case WaitForEndOfFrame _: kind = Wait.EndOfFrame; break;
                 case AsyncOperation _: kind = Wait.Async; break;
                 case Coroutine child: kind = WaitOn(co, child); break;
@@ -166,7 +165,6 @@ namespace StandIn
             switch (kind)
             {
                 case Wait.NextFrame: return Time.s_FrameCount >= co.m_ResumeFrame;
-                case Wait.Seconds: return Time.s_FrameCount >= co.m_ResumeFrame && Time.s_Time + Eps >= co.m_ResumeTime;
                 case Wait.Async: return Time.s_FrameCount >= co.m_ResumeFrame && ((AsyncOperation)co.m_Wait).isDone;
                 case Wait.Child: return co.m_Child == null || co.m_Child.m_Done;
                 default: return false;

@@ -14,7 +14,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
         string _state;
         float _playTime, _startNormalized;
         Dictionary<string, object> _params = new Dictionary<string, object>();
@@ -41,7 +40,7 @@ namespace UnityEngine
             return new AnimatorStateInfo
             {
                 name = _state,
-                normalizedTime = _startNormalized + (Time.time - _playTime) * speed / len,
+                normalizedTime = _startNormalized + (Time.time - _playTime) / len,
             };
         }
 
