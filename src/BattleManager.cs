@@ -16,6 +16,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
     private GameObject _rightWall;
     private GameObject _background;
     private Vector3 _battleCameraOriginPos;
+    private Vector3 _battleCameraVelocity;
     private Vector2 _touchMoveTargetPos;
 
     private readonly List<TetrisBlock> _blocks;
@@ -163,6 +164,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
         _piecesIndex = 0;
         _blockIndex = 0;
         _battleCamera.transform.position = _battleCameraOriginPos;
+        _battleCameraVelocity = Vector3.zero;
         RebornTimes = 0;
         MultiplyLeftTime = 0;
         ArchieveData = null;
@@ -380,6 +382,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
         SingletonBehaviour<UIController>.instance.BlockInteract(true);
         Explode1248(() =>
         {
+            _overLineBlocks.Clear(); // blocks still above the dead line start their time again
             BattleStatus = EBattleStatus.BattleStatus_Running;
             SingletonBehaviour<UIController>.instance.BlockInteract(false);
             StartSaveBlockDatas();
@@ -1003,9 +1006,8 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
             tempY = _battleCameraOriginPos.y;
         }
         Vector3 destCameraPos = new Vector3(0,tempY,-10);
-        var velocity = new Vector3();
         float smoothTime = 0.05f;
-        _battleCamera.transform.position = Vector3.SmoothDamp(_battleCamera.transform.position, destCameraPos, ref velocity, smoothTime);
+        _battleCamera.transform.position = Vector3.SmoothDamp(_battleCamera.transform.position, destCameraPos, ref _battleCameraVelocity, smoothTime);
     }
 
     public void AddScore(int value)

@@ -210,7 +210,7 @@ public class BattlePoolManager : BattleSingletonControlBase<BattlePoolManager> {
 
     IEnumerator<float> DoAnimatorDespawn(Animator ani, Action onComplete)
     {
-        while (ani.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+        while (ani != null && ani.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
         {
             if (!ani.gameObject.activeSelf)
             {
@@ -233,7 +233,7 @@ public class BattlePoolManager : BattleSingletonControlBase<BattlePoolManager> {
     protected override void DoRelease()
     {
         DespawnAll();
-        GameObject.Destroy(this._battlePool);
+        GameObject.Destroy(this._battlePool.gameObject);
         this._battlePool = null;
 
         LogUtil.Log("realease battlepoolManager!!!");

@@ -1,7 +1,7 @@
 /*
  * Bindings that tie a UI Text to its language key and format parameters through weak references,
- * so a binding does not keep its Text alive; TextLoadedLanguage writes a translated string and
- * font into the Text if it still exists.
+ * so a binding does not keep its Text alive; TextLoadedLanguage writes a translated string, and
+ * a font when one is given, into the Text if it still exists.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,7 +36,10 @@ public class TextLoadedLanguage : BaseLoadedLanguage
             if (textComponent != null)
             {
                 textComponent.text = value;
-                textComponent.font = font;
+                if (font != null)
+                {
+                    textComponent.font = font;
+                }
             }
         }
     }

@@ -88,11 +88,12 @@ public class Permanent_Gold : SingletonWindow<Permanent_Gold>, ISingletonWindow
 
 
     /// <summary>
-    /// The animated path relies on _animator, which only an earlier animated Show creates.
+    /// The animated path relies on _animator, which only an earlier animated Show creates; without
+    /// it the window closes at once.
     /// </summary>
     public void Close(bool playAnim, Action onComplete)
     {
-        if (!playAnim)
+        if (!playAnim || _animator == null)
         {
             Close();
             onComplete?.Invoke();

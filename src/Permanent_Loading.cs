@@ -1,7 +1,8 @@
 /*
  * Loading window that animates Sld_Progress to full in two random stages over about one second.
  * SHOW_TIME seconds after each show it marks loading complete and fires HandleLoadingComplete
- * once. Closing cancels the pending completion and drops the callback.
+ * once. Closing cancels the pending completion and the bar's tweens and drops the callback; a
+ * reshow restarts the tweens.
  */
 using System;
 using DG.Tweening;
@@ -49,13 +50,14 @@ public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonW
         // Example: p1 = 0.15 and p2 is drawn between 0.15 and 0.9, say 0.6; the bar tweens from
         // 0.15 to 0.6 in 0.5 s, then after 0.5 s tweens from its current value to 1.0 in the
         // remaining 0.5 s.
+        DOTween.Kill(this);
         var p1 = UnityEngine.Random.Range(0.1f, 0.2f);
         Sld_Progress.value = p1;
 
         var p2 = UnityEngine.Random.Range(p1, 0.9f);
         var p = Sld_Progress.value;
         var d = 0.5f;
-        DOTween.To(() => p, (f => p = f), p2, d).onUpdate = () =>
+        DOTween.To(() => p, (f => p = f), p2, d).SetTarget(this).onUpdate = () =>
         {
             Sld_Progress.value = p;
         };
@@ -64,11 +66,11 @@ public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonW
         DOVirtual.DelayedCall(0.5f, () =>
         {
             var p3 = Sld_Progress.value;
-            DOTween.To(() => p3, (f => p3 = f), 1.0f, d2).onUpdate = () =>
+            DOTween.To(() => p3, (f => p3 = f), 1.0f, d2).SetTarget(this).onUpdate = () =>
             {
                 Sld_Progress.value = p3;
             };
-        });
+        }).SetTarget(this);
     }
 
     #endregion
@@ -96,6 +98,7 @@ public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonW
         LoadingComplete = false;
         HandleLoadingComplete = null;
         CancelInvoke(nameof(OnLoadingComplete));
+        DOTween.Kill(this);
 
     }
 
@@ -120,6 +123,7 @@ public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonW
     void OnDestroy()
     {
         OnRelease();
+        DOTween.Kill(this);
 
         Sld_Progress = null;
     }

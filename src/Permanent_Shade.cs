@@ -42,6 +42,9 @@ public class Permanent_Shade : SingletonWindow<Permanent_Shade>, ISingletonWindo
     {
         Show();
 
+        // Stops a half-finished fade so two tweens never drive the alpha at once, and a fade-out
+        // never closes the shade just shown; the fade-in always starts from zero.
+        Img_Shade.DOKill();
         if (!playAnim)
         {
             Img_Shade.SetAlpha(alpha);
@@ -49,9 +52,6 @@ public class Permanent_Shade : SingletonWindow<Permanent_Shade>, ISingletonWindo
             return;
         }
 
-        // Stops a half-finished fade so two tweens never drive the alpha at once; the fade-in
-        // always starts from zero.
-        Img_Shade.DOKill();
         Img_Shade.SetAlpha(0.0f);
         Img_Shade.DOFade(alpha, 0.3f).onComplete = () =>
         {
@@ -61,6 +61,7 @@ public class Permanent_Shade : SingletonWindow<Permanent_Shade>, ISingletonWindo
 
     public void Close(bool playAnim, float alpha, Action onComplete)
     {
+        Img_Shade.DOKill();
         if (!playAnim)
         {
             Close();
@@ -68,7 +69,6 @@ public class Permanent_Shade : SingletonWindow<Permanent_Shade>, ISingletonWindo
             return;
         }
 
-        Img_Shade.DOKill();
         // The fade-out starts from the passed alpha, not from the image's current value.
         Img_Shade.SetAlpha(alpha);
         Img_Shade.DOFade(0.0f, 0.3f).onComplete = () =>

@@ -11,6 +11,7 @@ public class TextMeshSort:MonoBehaviour
         TextMesh tMesh = (TextMesh)this.GetComponent<TextMesh>();
         MeshRenderer render = (MeshRenderer) tMesh.GetComponent<MeshRenderer>();
 
+        render.sortingLayerName = this.LayerName;
         render.sortingOrder = this.SortingOrder;
     }
 }

@@ -110,9 +110,11 @@ public sealed class TouchManager : MonoBehaviour
         if (_enableTwoTouch && Input.touchCount < 2 && _isTwoTouching)
         {
             // When fewer than two touches remain, the gesture ends with zero deltas, and the early
-            // return keeps the remaining finger from firing one-finger events in the same frame.
+            // return keeps the remaining finger from firing one-finger events in the same frame;
+            // that finger's next delta is measured from where it is now.
             _isTwoTouching = false;
             _twoTouchMidPosDelta = Vector2.zero;
+            if (Input.touchCount == 1) _touchingPos = Input.GetTouch(0).position;
             if (TwoTouchEndHandler != null) TwoTouchEndHandler(Vector2.zero, Vector2.zero);
             return;
         }
@@ -157,10 +159,11 @@ public sealed class TouchManager : MonoBehaviour
                We have to determine whether the user is zooming or not */
             if (firstFinger.phase == TouchPhase.Began || secondFinger.phase == TouchPhase.Began)
             {
-                // A newly placed finger starts a gesture and clears both stored vectors.
+                // A newly placed finger starts a gesture from the current finger vector and
+                // midpoint, so the deltas computed just below are zero.
                 _isTwoTouching = true;
-                _twoTouchDistanceDelta = Vector2.zero;
-                _twoTouchMidPosDelta = Vector2.zero;
+                _twoTouchDistanceDelta = secondFinger.position - firstFinger.position;
+                _twoTouchMidPosDelta = (secondFinger.position + firstFinger.position) / 2;
 
                 if (TwoTouchBeginHandler != null) TwoTouchBeginHandler(Vector2.zero, Vector2.zero);
             }
@@ -235,8 +238,7 @@ public sealed class TouchManager : MonoBehaviour
     }
 
     public Vector2 GetMidPointOfTwoTouch(){
-        // Holds the last recorded midpoint; a new gesture or dropping below two touches sets it
-        // back to zero.
+        // Holds the last recorded midpoint; dropping below two touches sets it back to zero.
         return _twoTouchMidPosDelta;
     }
     public int GetTouchCount(){

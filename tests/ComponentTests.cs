@@ -156,10 +156,12 @@ public class ComponentTests
         var binding = new TextLoadedLanguage { Key = "k", Target = new WeakReference(text) };
         binding.LoadText("你好", font);
         Assert.Equal(("你好", font), (text.text, text.font));
+        binding.LoadText("再见"); // no font given: the text keeps its own
+        Assert.Equal(("再见", font), (text.text, text.font));
         UnityEngine.Object.Destroy(text.gameObject);
         Driver.Frame();
         binding.LoadText("again");
-        Assert.Equal("你好", text.text);
+        Assert.Equal("再见", text.text);
     }
 
     class Settings : SingletonScriptable<Settings>

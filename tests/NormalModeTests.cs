@@ -268,8 +268,8 @@ public class NormalModeTests
         Assert.Empty(Driver.Errors);
     }
 
-    [Fact]
-    public void TwoEightsMakeASixteenThatReviveSparesAndARestoredGameKeepsItsOneRevive()
+    // From a new start: pieces land until one brings an eight, which then touches the first piece's eight.
+    static void MergeTwoEights()
     {
         StartBattle();
         var eight = Land(0, 2).TetrisBlocks.First(b => b.Number == 8);
@@ -281,6 +281,12 @@ public class NormalModeTests
         }
         Driver.Place(Name(Bm.CurrentTetrisPieces), 0, 5.5f);
         Driver.Collide(Name(eight), Name(Bm.CurrentTetrisPieces.TetrisBlocks.First(b => b.Number == 8)));
+    }
+
+    [Fact]
+    public void TwoEightsMakeASixteenThatReviveSparesAndARestoredGameKeepsItsOneRevive()
+    {
+        MergeTwoEights();
         Assert.Equal("160", Game.Text("Txt_Score"));
         Assert.Equal("2", Game.Text("Txt_Progress_1"));
         Assert.Equal("3", Game.Text("Txt_Progress_2"));
@@ -304,6 +310,22 @@ public class NormalModeTests
         Driver.Run(1.6f);
         Assert.Equal("Page_BattleSuccess", Game.Top);
         Assert.Equal("16", Game.Text("Txt_MaxMerge_Normal"));
+        Assert.Empty(Driver.Errors);
+    }
+
+    [Fact]
+    public void ABlockLeftAboveTheDeadLineByTheReviveGetsItsFullTimeAgain()
+    {
+        MergeTwoEights();
+        Driver.Run(1.7f);
+        Driver.Place(Name(Bm.TetrisParent.GetComponentsInChildren<TetrisBlock>().Single(b => b.Number == 16)), 0, 13);
+        Driver.Run(1.6f);
+        Game.Click("Btn_Revive", 0.1f);
+        Game.Until(() => Bm.BattleStatus == EBattleStatus.BattleStatus_Running);
+        Driver.Run(1.3f);
+        Assert.Equal("Page_Battle", Game.Top);
+        Driver.Run(0.3f);
+        Assert.Equal("Page_BattleSuccess", Game.Top);
         Assert.Empty(Driver.Errors);
     }
 }

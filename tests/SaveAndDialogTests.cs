@@ -215,6 +215,15 @@ public class SaveAndDialogTests
         shade.Show(false, 0.5f, () => done++);
         Assert.Equal(0.5f, shade.Img_Shade.color.a);
         Assert.Equal(3, done);
+
+        // a plain Show during a fade-out stops it: the shade stays shown at its alpha
+        shade.Close(true, 0.5f, () => done++);
+        Driver.Run(0.1f);
+        shade.Show(false, 0.6f, () => done++);
+        Driver.Run(0.4f);
+        Assert.True(shade.IsShow());
+        Assert.Equal(0.6f, shade.Img_Shade.color.a);
+        Assert.Equal(4, done);
     }
 
     [Fact]
@@ -230,19 +239,23 @@ public class SaveAndDialogTests
         gold.Close(false, () => done++);
         Assert.False(gold.IsShow());
         Assert.Equal(2, done);
+        gold.Show(false, () => done++);
+        gold.Close(true, () => done++); // no animated Show yet: it closes at once
+        Assert.False(gold.IsShow());
+        Assert.Equal(4, done);
 
         gold.Show(true, () => done++);
         Assert.Equal(new Vector2(218, 2000), panel.anchoredPosition);
         Driver.Run(0.5f);
-        Assert.Equal(2, done);
+        Assert.Equal(4, done);
         Driver.Run(1);
-        Assert.Equal(3, done);
+        Assert.Equal(5, done);
         gold.Close(true, () => done++);
         Driver.Run(0.5f);
         Assert.True(gold.IsShow());
         Driver.Run(1);
         Assert.False(gold.IsShow());
-        Assert.Equal(4, done);
+        Assert.Equal(6, done);
         Assert.Empty(Driver.Errors);
     }
 

@@ -1,4 +1,4 @@
-// Stands in for DOTween's TweenSettingsExtensions (DG.Tweening): the chained SetEase/SetLoops/SetRelative settings.
+// Stands in for DOTween's TweenSettingsExtensions (DG.Tweening): the chained SetEase/SetLoops/SetRelative/SetTarget settings.
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -11,5 +11,6 @@ namespace DG.Tweening
             return t;
         }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.isRelative = isRelative; return t; }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
     }
 }

@@ -4,6 +4,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
+        public string sortingLayerName;
         public int sortingOrder;
     }
 
