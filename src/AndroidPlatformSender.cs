@@ -1,8 +1,8 @@
 /*
  * Android implementation of PlatformSender that forwards calls to Java through Unity's JNI
  * wrappers. The DefaultCallMethod overloads call instance methods on the current activity fetched
- * from UnityPlayer. The classPath overloads, the static ones included, first build a new object of
- * that class with its no-argument constructor on every call.
+ * from UnityPlayer. The classPath instance overloads first build a new object of that class with
+ * its no-argument constructor on every call; the static ones call through the class itself.
  */
 using System;
 using UnityEngine;
@@ -36,13 +36,13 @@ public class AndroidPlatformSender : PlatformSender
 
     public override void CallStaticMethod(string classPath, string methodName, params object[] args)
     {
-        AndroidJavaObject ao = new AndroidJavaObject(classPath);
+        AndroidJavaClass ao = new AndroidJavaClass(classPath);
         ao.CallStatic(methodName, args);
     }
 
     public override T CallStaticMethod<T>(string classPath, string methodName, params object[] args)
     {
-        AndroidJavaObject ao = new AndroidJavaObject(classPath);
+        AndroidJavaClass ao = new AndroidJavaClass(classPath);
         return ao.CallStatic<T>(methodName, args);
     }
 

@@ -97,6 +97,7 @@ public static class FileHelper
                         Encode(ref bytes);
                     }
                 
+                try {
                     using (FileStream stream = new FileStream(path, FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.ReadWrite))
 
                     {
@@ -104,9 +105,15 @@ public static class FileHelper
                         await stream.WriteAsync(bytes,0,bytes.Length);    
                         stream.Flush();
                     }
+                } catch (Exception e) {
+                    // Nothing awaits the task, so a failed write is logged here and onComplete
+                    // still runs.
+                    LogUtil.LogError("WriteBytesToFileAsync 失败,path = " + path + ",error = " + e.Message);
+                }
         LogUtil.Log(string.Format("异步调用尾部执行，当前线程Id为：{0}", System.Threading.Thread.CurrentThread.ManagedThreadId));
         if (onComplete!= null) {
-            // Runs after the stream is disposed, so the data is already flushed.
+            // Runs after the stream is disposed, so the data is already flushed, or after a failed
+            // write is logged.
             onComplete();
                     }
         }
@@ -152,6 +159,7 @@ public static class FileHelper
             return null;
         }
         var bytes = request.downloadHandler.data;
+        request.Dispose();
         if (decode) {
             Decode(ref bytes);
         }
@@ -170,7 +178,8 @@ public static class FileHelper
     private static UnityWebRequest LoadFileRuntime(string url)
     {
         // Blocks the caller, sleeping 1 ms per loop until the request is done, fails or loops 5000
-        // times, on top of a 5-second request timeout. The request is returned in every case.
+        // times, on top of a 5-second request timeout. Only a finished request is returned; the
+        // caller disposes it.
         var request = new UnityWebRequest(url);
         request.timeout = 5;
         request.downloadHandler = new DownloadHandlerBuffer();
@@ -189,9 +198,11 @@ public static class FileHelper
                 break;
             }
         }
-        // An error is only logged; callers receive the failed request.
-        if (!string.IsNullOrEmpty(request.error)){
+        // A failed or unfinished request is logged, disposed (which also aborts it) and gives null.
+        if (!request.isDone || !string.IsNullOrEmpty(request.error)){
             LogUtil.LogWarning("LoadFileRuntime 失败.request.error = " + request.error);
+            request.Dispose();
+            return null;
         }
         return request;
         }
@@ -248,6 +259,7 @@ public static class FileHelper
                         return null;
                     }
                     _configDic = JsonHelper.DeserializeObject<Dictionary<string,string>>(request.downloadHandler.text);
+                    request.Dispose();
             }
             // A missing key is logged, and value stays null.
             if (!_configDic.TryGetValue(key,out value)) {

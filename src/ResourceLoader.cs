@@ -127,7 +127,7 @@ class ResourceLoader : BaseResourceLoader
 										ResourceRequest request = Resources.LoadAsync(path);
 										yield return request;
 
-										if (request.isDone)
+										if (request.isDone && request.asset != null)
 										{
 												cachedInfo.AssetObject = request.asset;
 												cachedInfo.LoadState = AssetLoadState.Loaded;

@@ -32,6 +32,9 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         _abServerUrl = url;
     }
 
+    /// <summary>
+    /// onFinished gets the bundles that changed on the server, or null when the check failed.
+    /// </summary>
     public void CheckUpdateAsync(Action<Dictionary<string, SingleBundleInfo>> onFinished)
     {
         StartCoroutine(DoCheckUpdate(onFinished));
@@ -47,6 +50,8 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (request.error != null)
         {
             LogUtil.LogError("下载AssetBundle版本文件时发生错误，url:" + abConfigUrl + ",error:" + request.error);
+            request.Dispose();
+            onFinished?.Invoke(null);
             yield break;
         }
 
@@ -60,6 +65,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (serverAllBundleInfo == null)
         {
             LogUtil.LogError("下载AssetBundle版本文件解析出来是空值！");
+            onFinished?.Invoke(null);
             yield break;
         }
 
@@ -68,6 +74,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (string.IsNullOrEmpty(localStreamJsonStr))
         {
             LogUtil.LogError(PathTool.ABConfigPath_WWW + "文件夹没有ABconfig.json文件！");
+            onFinished?.Invoke(null);
             yield break;
         }
 
@@ -84,6 +91,7 @@ public class ResourceUpdateManager : SingletonBehaviour<ResourceUpdateManager>
         if (localAllBundleInfoPersistent == null)
         {
             LogUtil.LogError("缓存文件夹下ABconfig.json文件格式错误！");
+            onFinished?.Invoke(null);
             yield break;
         }
 

@@ -2,8 +2,8 @@
  * Loads the profile from the local save file at startup, or starts a fresh one when no file
  * exists, and tracks a dirty flag that every change sets. A repeating timer writes the profile as
  * JSON once a second while it is dirty. Destruction does one last synchronous write. SaveArchive
- * is the only writer: it caches the text in _archive, clears the flag and skips the call while an
- * asynchronous write is still running.
+ * is the only writer: it caches the text in _archive, clears the flag and skips an asynchronous
+ * call while an asynchronous write is still running.
  */
 using System;
 using System.IO;
@@ -25,7 +25,8 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
 
     /// <summary>
     /// True only while an asynchronous write is running; the write callback resets it. Timer ticks
-    /// that arrive meanwhile are skipped, so two writes never overlap.
+    /// that arrive meanwhile are skipped, so two timer writes never overlap; the last synchronous
+    /// write on destruction still goes ahead.
     /// </summary>
     private bool _isSavingUserData = false;
 
@@ -200,7 +201,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
             return;
         }
 
-        if (_isSavingUserData)
+        if (_isSavingUserData && !sync)
         {
             LogUtil.Log("设置客户端存档失败,正在保存存档!");
             return;

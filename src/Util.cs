@@ -276,10 +276,10 @@ public static class Util
                 return null;
             
             // With no assemblyName the search covers the assembly that declares targetType; with
-            // any non-empty assemblyName it loads the assembly named Assembly-CSharp.
+            // a non-empty assemblyName it loads the assembly of that name.
             var targetAssembly = string.IsNullOrEmpty(assemblyName)
                 ? targetType.Assembly
-                : Assembly.Load("Assembly-CSharp");
+                : Assembly.Load(assemblyName);
                 
             // GetTypes throws ReflectionTypeLoadException if any type in the assembly cannot be
             // loaded.
@@ -299,7 +299,7 @@ public static class Util
             
             var targetAssembly = string.IsNullOrEmpty(assemblyName)
                 ? targetAtt.Assembly
-                : Assembly.Load("Assembly-CSharp");
+                : Assembly.Load(assemblyName);
                 
             // Keeps types that carry the targetAtt attribute, matching on the attribute rather
             // than on derivation from targetAtt; inherit is false, so a class that only inherits

@@ -1,4 +1,4 @@
-// Resource hot-update (ResourceUpdateManager against a static file server on this machine) and loading from bundles.
+// Resource hot-update (ResourceUpdateManager against a static file server on this machine), and loading from Resources and bundles.
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -55,16 +55,16 @@ public class ResourceUpdateTests
     }
 
     [Fact]
-    public void CheckAgainstAServerThatDoesNotAnswerIsAnErrorAndChangesNothing()
+    public void CheckAgainstAServerThatDoesNotAnswerOrSendsNoConfigIsAnErrorAnsweredWithNothing()
     {
         Game.StartNew();
-        ResourceUpdateManager.instance.SetAbServerUrl("http://127.0.0.1:" + FreePort());
-        bool answered = false;
-        ResourceUpdateManager.instance.CheckUpdateAsync(_ => answered = true);
-        Until(() => Driver.Errors.Count > 0);
+        Assert.Null(Check("http://127.0.0.1:" + FreePort()));
         Assert.Contains(Driver.Errors, e => e.Contains("ABConfig.json"));
-        Assert.False(answered);
         Assert.False(File.Exists(Path.Combine(Persistent, "ABConfig.json")));
+
+        using var server = new FileServer();
+        File.WriteAllText(Path.Combine(server.Root, "ABConfig.json"), "");
+        Assert.Null(Check(server.Url));
     }
 
     [Fact]
@@ -114,6 +114,21 @@ public class ResourceUpdateTests
         Assert.Same(piece, res.LoadAsset<GameObject>("Tetris_I"));
         res.ReleaseAssetWithGroupName("b", false);
         Assert.NotSame(piece, res.LoadAsset<GameObject>("Tetris_I"));
+    }
+
+    [Fact]
+    public void AnAsyncLoadOfAMappedAssetWithNoFileIsNoSuccessAndLoadsOnceTheFileIsThere()
+    {
+        Game.StartNew();
+        string file = Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", "Battle"), "particle_ui_fireworks.*").Single();
+        Dictionary<string, UnityEngine.Object> Load() => Await<Dictionary<string, UnityEngine.Object>>(done =>
+            ResourceManager.instance.LoadAssetAsync(new List<string> { "particle_ui_fireworks" }, done));
+        File.Move(file, file + ".gone");
+        Dictionary<string, UnityEngine.Object> loaded;
+        try { loaded = Load(); }
+        finally { File.Move(file + ".gone", file); }
+        Assert.Empty(loaded);
+        Assert.NotNull(Load()["particle_ui_fireworks"]);
     }
 
     static int FreePort()

@@ -24,10 +24,12 @@ public class UtilTests
 
         Assert.Contains(typeof(Permanent_Tips), Util.GetInterfaceList(typeof(ISingletonWindow)));
         Assert.Contains(typeof(BattlePoolManager), Util.GetInterfaceList(typeof(IBattleControl), "Assembly-CSharp"));
+        Assert.Contains(typeof(Transform), Util.GetInterfaceList(typeof(Component), "Stubs")); // the named assembly is searched
         Assert.DoesNotContain(typeof(IBattleControl), Util.GetInterfaceList(typeof(IBattleControl)));
         var autoCreated = Util.GetAttributeList(typeof(AutoCreateAfterResourcesInitAttribute));
         Assert.Contains(typeof(UIController), autoCreated);
         Assert.DoesNotContain(typeof(AudioManager), autoCreated);
+        Assert.Contains(typeof(ExecuteInEditMode), Util.GetAttributeList(typeof(AttributeUsageAttribute), "Stubs"));
     }
 
     [Fact]
