@@ -212,6 +212,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
     public void PauseGame()
     {
         LogUtil.Log("BattleManager--PauseGame!!!");
+        if (BattleStatus != EBattleStatus.BattleStatus_Running) return; // an ended game stays ended behind a popup
         BattleStatus = EBattleStatus.BattleStatus_Pause;
         ChangeTimeScale(0);
     }
@@ -219,6 +220,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
     public void UnpauseGame()
     {
         LogUtil.Log("BattleManager--UnpauseGame!!!");
+        if (BattleStatus != EBattleStatus.BattleStatus_Pause) return;
         BattleStatus = EBattleStatus.BattleStatus_Running;
         if (MultiplyLeftTime > 0)
         {
@@ -525,6 +527,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
             }
         }
 
+        DetectAllBlocks(); // the restored tower's highest block is known before a turn can end the game
         if (!hasCurrent)
         {
             StartTurnImmediately();

@@ -208,6 +208,13 @@ public class AutoModeTests
         Assert.Equal(Game.Text("Tran_Auto/Image/Txt_Time"), time);
         Assert.NotEqual("00:00:00", time);
 
+        // the best-record popup, opened behind the end and closed, leaves the game ended
+        Game.Click("Btn_Hide");
+        Game.Click("Btn_AutoMax");
+        Game.Click("Page_BattleAutoInfo/Image/Btn_Close", 2);
+        Assert.Equal(new[] { "Page_Battle" }, Game.Windows);
+        Game.Click("Btn_OpenEndPanel");
+
         // a new game, shorter and scoring nothing, counts its own time and leaves the best as it was
         Game.Click("Page_BattleSuccess/SafePanel/Btn_Retry");
         Assert.Equal("00:00:00", Game.Text("Tran_Auto/Image/Txt_Time"));

@@ -145,4 +145,22 @@ public class BuildingModeTests
         Assert.Equal("47", Game.Text("Txt_LeftBlocks"));
         Assert.Equal("4", Game.Text("Txt_Height"));
     }
+
+    [Fact]
+    public void AGameSavedAfterItsLastPieceLandedEndsOnReturnWithTheTowersHeight()
+    {
+        Game.StartNew();
+        Choose(0);
+        Stack(19, 2.6f);
+        var last = Battle.CurrentTetrisPieces;
+        Driver.Place(last.name, 0, 0.7f + 19 * 2.6f);
+        Driver.Collide(last.name, "Wall_Bottom");
+        Driver.Run(1.1f); // saved before the end comes
+        Home();
+        Game.Click("Btn_Building");
+        Game.Click("Sol_BuildingItems[0]", 3);
+        Assert.Equal("Page_BattleSuccess", Game.Top);
+        Assert.True(Battle.GetMaxHight() > 49);
+        Assert.Equal(Battle.GetMaxHight().ToString(), Game.Text("Tran_Building/Txt_Height"));
+    }
 }
