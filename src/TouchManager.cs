@@ -63,6 +63,7 @@ public sealed class TouchManager : MonoBehaviour
     }
     // Touch management
     private Vector2 _touchingPos; // touching position (used for detecting pan)
+    private bool _touchingPosStale; // set while more than one finger is down
 
     //two touch event
     private bool _isTwoTouching = false;
@@ -106,15 +107,14 @@ public sealed class TouchManager : MonoBehaviour
     }
 
     void CheckTouchEvent(){
+        if (Input.touchCount > 1) _touchingPosStale = true;
         //双指缩放事件退出
         if (_enableTwoTouch && Input.touchCount < 2 && _isTwoTouching)
         {
             // When fewer than two touches remain, the gesture ends with zero deltas, and the early
-            // return keeps the remaining finger from firing one-finger events in the same frame;
-            // that finger's next delta is measured from where it is now.
+            // return keeps the remaining finger from firing one-finger events in the same frame.
             _isTwoTouching = false;
             _twoTouchMidPosDelta = Vector2.zero;
-            if (Input.touchCount == 1) _touchingPos = Input.GetTouch(0).position;
             if (TwoTouchEndHandler != null) TwoTouchEndHandler(Vector2.zero, Vector2.zero);
             return;
         }
@@ -130,6 +130,13 @@ public sealed class TouchManager : MonoBehaviour
                 // from the previous gesture's last position.
                 _touchingPos = oneFinger.position;
                 if (OneTouchBeginHandler != null) OneTouchBeginHandler(oneFinger.position, Vector2.zero);
+            }
+
+            // After two or more fingers, the finger left measures from where it is now, not from
+            // where the last single finger was.
+            if (_touchingPosStale) {
+                _touchingPos = oneFinger.position;
+                _touchingPosStale = false;
             }
 
             var newTouchPos = oneFinger.position;
