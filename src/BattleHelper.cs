@@ -184,7 +184,7 @@ public static class BattleHelper
 				else
 				{
 					dir += 1;
-					dir = (sbyte)dir > (sbyte)EColliderDrawDircetion.Up ? EColliderDrawDircetion.Left : dir;
+					dir = dir > EColliderDrawDircetion.Up ? EColliderDrawDircetion.Left : dir;
 				}
 			}
 
@@ -198,7 +198,7 @@ public static class BattleHelper
 			bool isGetReslut = false;
 			Func<Vector2, Vector2, bool> func = null;
 
-			if ((sbyte)dir == (sbyte)EColliderDrawDircetion.Left)
+			if (dir == EColliderDrawDircetion.Left)
 			{
 					func = (item, sourceItem) => Util.CheckFloatEquals(item.y, sourceItem.y) &&
 							Util.CheckFloatEquals((item.x - sourceItem.x), -width);

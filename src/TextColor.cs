@@ -8,6 +8,6 @@ public class TextColor : MonoBehaviour
     public int type;
     void Start()
     {
-        transform.GetComponent<Text>().color = (Color)TextColorHelper.GetColorByIndex(type);
+        transform.GetComponent<Text>().color = TextColorHelper.GetColorByIndex(type);
     }
 }

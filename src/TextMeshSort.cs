@@ -8,8 +8,8 @@ public class TextMeshSort:MonoBehaviour
     
     private void Start()
     {
-        TextMesh tMesh = (TextMesh)this.GetComponent<TextMesh>();
-        MeshRenderer render = (MeshRenderer) tMesh.GetComponent<MeshRenderer>();
+        TextMesh tMesh = this.GetComponent<TextMesh>();
+        MeshRenderer render = tMesh.GetComponent<MeshRenderer>();
 
         render.sortingLayerName = this.LayerName;
         render.sortingOrder = this.SortingOrder;
