@@ -59,8 +59,7 @@ public class DrawLineScripts : MonoBehaviour
             // relies on the prefab already having at least one position.
             gameObj.GetComponent<LineRenderer>().SetPosition(idx, new Vector3(vec.x,vec.y,0));
             gameObj.GetComponent<LineRenderer>().startWidth = 0.4f;
-            Vector2 temp2 = new Vector2(vec.x, vec.y);
-            linePos.Add(temp2);
+            linePos.Add(new Vector2(vec.x, vec.y));
         }else if (Input.GetMouseButton(0))
         {
             // Every held frame adds one point, even if the mouse has not moved, so a stroke's
@@ -69,8 +68,7 @@ public class DrawLineScripts : MonoBehaviour
             Vector3 vec = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z));
             gameObj.GetComponent<LineRenderer>().positionCount = (idx + 1);
             gameObj.GetComponent<LineRenderer>().SetPosition(idx,new Vector3(vec.x,vec.y,0));
-            Vector2 temp2 = new Vector2(vec.x, vec.y);
-            linePos.Add(temp2);
+            linePos.Add(new Vector2(vec.x, vec.y));
         }else if (Input.GetMouseButtonUp(0))
         {
             Vector3 vec=Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z));

@@ -99,8 +99,7 @@ public static class MemoryHelper
     public static void SetScore(int score)
     {
         int currentScore = GetScore();
-        int changeScore = score;
-        currentScore += changeScore;
+        currentScore += score;
         
         SetValue("score",currentScore);
     }

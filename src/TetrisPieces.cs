@@ -113,8 +113,7 @@ public class TetrisPieces : MonoBehaviour
     {
         Transform parent = this.transform.GetChild(data.ChildIndex);
         TetrisBlock block = BattleManager.getInstance().CreateBlock(parent);
-        int num = data.Number;
-        block.InitData(num, this, data.ChildIndex);
+        block.InitData(data.Number, this, data.ChildIndex);
         block.EnableTrigger(true);
         block.EnableRigidbody(false);
         block.transform.localPosition = Vector3.zero;
@@ -165,11 +164,10 @@ public class TetrisPieces : MonoBehaviour
         int childCount = this.transform.childCount;
         for (int index = 0; index < childCount; index++)
         {
-            int idx = index;
             Transform child = this.transform.GetChild(index);
             TetrisBlock block = BattleManager.getInstance().CreateBlock(child);
             int num = this.GetRandomNumber(dic, total);
-            block.InitData(num, this, idx);
+            block.InitData(num, this, index);
             block.EnableTrigger(true);
             block.EnableRigidbody(false);
             block.transform.localPosition = Vector3.zero;

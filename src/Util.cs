@@ -172,7 +172,7 @@ public static class Util
                 return "";
             }
 
-            var bs = Compress(Encoding.UTF8.GetBytes(rawString.ToString()));
+            var bs = Compress(Encoding.UTF8.GetBytes(rawString));
             var str = Convert.ToBase64String(bs);
             // None of the substitute characters occur in standard Base64 output, so the mapping is
             // one-to-one and the decoder can restore the original text exactly.
