@@ -212,8 +212,8 @@ public abstract class UIBase : MonoBehaviour
             if (anim == null)
             {
                 anim = PlayLeftTopCornerAnimationObj.AddComponent<Animator>();
-                RuntimeAnimatorController cipay = Instantiate(SingletonBehaviour<ResourceManager>.instance.LoadAsset<RuntimeAnimatorController>("Common_Gold_Controller"));
-                anim.runtimeAnimatorController = cipay;
+                RuntimeAnimatorController animatorController = Instantiate(SingletonBehaviour<ResourceManager>.instance.LoadAsset<RuntimeAnimatorController>("Common_Gold_Controller"));
+                anim.runtimeAnimatorController = animatorController;
             }
             _leftTopCornerAnim = anim;
         }

@@ -168,9 +168,9 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
     public string GetArchiveRealTime()
     {
         LogUtil.Log("获取UserDataRealTime存档!");
-        string javascriptObjectNotation = JsonHelper.SerializeObject(this.UserData);
-        _archive = javascriptObjectNotation;
-        return javascriptObjectNotation;
+        string json = JsonHelper.SerializeObject(this.UserData);
+        _archive = json;
+        return json;
     }
 
     /// <summary>

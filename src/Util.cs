@@ -30,15 +30,15 @@ public static class Util
      /// </summary>
      public static string GetMd5EncryptStr(string encryptStr)
         {
-            byte[] buffer2;
-            byte[] buffer = Encoding.Default.GetBytes(encryptStr);
+            byte[] hash;
+            byte[] bytes = Encoding.Default.GetBytes(encryptStr);
             MD5CryptoServiceProvider provider = new MD5CryptoServiceProvider();
-            buffer2 = provider.ComputeHash(buffer);
+            hash = provider.ComputeHash(bytes);
             // BitConverter joins uppercase byte pairs with dashes, as in "AB-CD", and stripping
             // the dashes leaves one plain hex string.
-            string text = BitConverter.ToString(buffer2);
-            text = text.Replace("-", "");
-            return text;
+            string hex = BitConverter.ToString(hash);
+            hex = hex.Replace("-", "");
+            return hex;
         }
     
         /// <summary>
