@@ -145,7 +145,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
         }
 
         StartGame();
-        MessageDispatcher.SendMessage("RESTART_GAME");
+        MessageDispatcher.SendMessage(DispatcherName.RESTART_GAME);
     }
 
     private void ResetData()
@@ -254,7 +254,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
         {
             ChangeWindow2BattleEnd();
         }
-        MessageDispatcher.SendMessage("GAME_OVER");
+        MessageDispatcher.SendMessage(DispatcherName.GAME_OVER);
     }
     
     private void ChangeWindow2BattleEnd()
@@ -390,7 +390,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
             StartSaveBlockDatas();
             StartTurnImmediately();
         }, true);
-        MessageDispatcher.SendMessage("GAME_REBORN");
+        MessageDispatcher.SendMessage(DispatcherName.GAME_REBORN);
     }
 
     public void QuitGame()
@@ -1016,7 +1016,7 @@ public class BattleManager : BattleSingletonControlBase<BattleManager>
     public void AddScore(int value)
     {
         Score += value;
-        MessageDispatcher.SendMessage("SCORE_ADD");
+        MessageDispatcher.SendMessage(DispatcherName.SCORE_ADD);
     }
 
     public void RemoveBlock(TetrisBlock item)

@@ -26,7 +26,7 @@ public class BattlePoolManager : BattleSingletonControlBase<BattlePoolManager> {
             { 6,new BattlePrefabEntity("Tetris_J")},
             { 7,new BattlePrefabEntity("Tetris_T")},
         //方块
-        { 8,new BattlePrefabEntity("Tetris_Block")},
+        { PoolEnum.Block,new BattlePrefabEntity("Tetris_Block")},
        
           
         };
@@ -49,7 +49,7 @@ public class BattlePoolManager : BattleSingletonControlBase<BattlePoolManager> {
         this._battlePool.dontReparent = false;
 
         //先预设置50个Block
-        this._battlePrefabs[8].PreloadCount = 50;
+        this._battlePrefabs[PoolEnum.Block].PreloadCount = 50;
         LogUtil.Log("CreateBattlePool single end");
 
         var assetNames = this._battlePrefabs.Values.Select(s => s.AssetName).ToList();

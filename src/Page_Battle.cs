@@ -53,10 +53,10 @@ public class Page_Battle : UIBase
         Txt_Progress_2.text = "2";
         
         // add msg listener
-        MessageDispatcher.AddListener("SCORE_ADD", OnReceiveScoreAddMsg);
-        MessageDispatcher.AddListener("RESTART_GAME", OnReceiveRestartGameMsg);
-        MessageDispatcher.AddListener("GAME_OVER", OnReceiveGameOverMsg);
-        MessageDispatcher.AddListener("GAME_REBORN", OnReceiveGameRebornMsg);
+        MessageDispatcher.AddListener(DispatcherName.SCORE_ADD, OnReceiveScoreAddMsg);
+        MessageDispatcher.AddListener(DispatcherName.RESTART_GAME, OnReceiveRestartGameMsg);
+        MessageDispatcher.AddListener(DispatcherName.GAME_OVER, OnReceiveGameOverMsg);
+        MessageDispatcher.AddListener(DispatcherName.GAME_REBORN, OnReceiveGameRebornMsg);
 
         Btn_OpenEndPanel.gameObject.SetActive(false);
         Btn_Pause.gameObject.SetActive(true);
@@ -346,11 +346,11 @@ public class Page_Battle : UIBase
     #region 固定方法，代码自动生成代码写在这个中间
     protected override void OnRelease()
     {
-        MessageDispatcher.RemoveListener("SCORE_ADD",
+        MessageDispatcher.RemoveListener(DispatcherName.SCORE_ADD,
             OnReceiveScoreAddMsg);
-        MessageDispatcher.RemoveListener("RESTART_GAME", OnReceiveRestartGameMsg);
-        MessageDispatcher.RemoveListener("GAME_OVER", OnReceiveGameOverMsg);
-        MessageDispatcher.RemoveListener("GAME_REBORN", OnReceiveGameRebornMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.RESTART_GAME, OnReceiveRestartGameMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.GAME_OVER, OnReceiveGameOverMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.GAME_REBORN, OnReceiveGameRebornMsg);
     }
     #endregion
     

@@ -63,7 +63,7 @@ public class Page_BattleFailed : UIBase
         }
 
         DOVirtual.DelayedCall(0.5f, () => {
-            SingletonBehaviour<AudioManager>.instance.PlayAudio("sfx_defeat");
+            SingletonBehaviour<AudioManager>.instance.PlayAudio(GameSounds.SFX_DEFEAT);
         }, true);
 
         DoAnim();
@@ -109,7 +109,7 @@ public class Page_BattleFailed : UIBase
     {
         ReturnBack(1, () =>
         {
-            MessageDispatcher.SendMessage("RETRY_GAME");
+            MessageDispatcher.SendMessage(DispatcherName.RETRY_GAME);
         });
     }
 

@@ -43,7 +43,7 @@ public class Page_BattleSuccess : UIBase
 
     public override void InitData(object[] args)
     {
-        SingletonBehaviour<AudioManager>.instance.PlayAudio("sfx_victory");
+        SingletonBehaviour<AudioManager>.instance.PlayAudio(GameSounds.SFX_VICTORY);
 
         DoAnim();
         LoadFireworksEffect();

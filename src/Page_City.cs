@@ -35,7 +35,7 @@ public class Page_City : UIBase
         Btn_Auto.onClick.AddListener(OnAutoBtnClick);
         
         // 监听消息
-        MessageDispatcher.AddListener("CREATE_NEW_USER_DATA", OnReceivedCreateNewUserDataMsg);
+        MessageDispatcher.AddListener(DispatcherName.CREATE_NEW_USER_DATA, OnReceivedCreateNewUserDataMsg);
     }
 
     public override void InitData(params object[] args)
@@ -170,7 +170,7 @@ public class Page_City : UIBase
 
     protected override void OnRelease()
     {
-        MessageDispatcher.RemoveListener("CREATE_NEW_USER_DATA", 
+        MessageDispatcher.RemoveListener(DispatcherName.CREATE_NEW_USER_DATA, 
             OnReceivedCreateNewUserDataMsg);
     }
     #endregion

@@ -34,7 +34,7 @@ public class Permanent_Gold : SingletonWindow<Permanent_Gold>, ISingletonWindow
 
     private void OnLoadedUIObj()
     {
-        MessageDispatcher.AddListener("GOLD_CHANGE", OnReceiveGoldChangedMsg);
+        MessageDispatcher.AddListener(DispatcherName.GOLD_CHANGE, OnReceiveGoldChangedMsg);
     }
 
     protected override void OnShow()
@@ -133,7 +133,7 @@ public class Permanent_Gold : SingletonWindow<Permanent_Gold>, ISingletonWindow
     #region 虚方法
     private void OnRelease()
     {
-        MessageDispatcher.RemoveListener("GOLD_CHANGE", OnReceiveGoldChangedMsg);
+        MessageDispatcher.RemoveListener(DispatcherName.GOLD_CHANGE, OnReceiveGoldChangedMsg);
     }
 
     protected override void Awake()

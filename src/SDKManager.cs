@@ -28,7 +28,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage("SDK_CALL_BACK_LOGIN_SDK");
+            MessageDispatcher.SendMessage(DispatcherName.SDK_CALL_BACK_LOGIN_SDK);
             return;
         }
 
@@ -53,7 +53,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
         }
 
         //调用到 C,C C端会处理逻辑
-        MessageDispatcher.SendMessage("SDK_CALL_BACK_LOGIN_SDK");
+        MessageDispatcher.SendMessage(DispatcherName.SDK_CALL_BACK_LOGIN_SDK);
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     		int num = int.Parse(price);
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(null, "SDK_CALL_BACK_PAY", "failed");
+            MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_PAY, "failed");
         }
         else
         {
@@ -91,7 +91,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     private void PayCallback(string value)
     {
         LogUtil.Log("接收到安卓端支付回调消息,value = " + value);
-        MessageDispatcher.SendMessage(null, "SDK_CALL_BACK_PAY", value);
+        MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_PAY, value);
     }
 
     public bool CanPay(string price)
@@ -168,7 +168,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(null, "SDK_CALL_BACK_LOG_OUT", null);
+            MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_LOG_OUT, null);
         }
         else
         {
@@ -183,7 +183,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     {
         LogUtil.Log("接收到安卓端登出游戏回调消息,attachJson = " + value);
         IsLoginedAuthentication = false;
-        MessageDispatcher.SendMessage(null, "SDK_CALL_BACK_LOG_OUT", value);
+        MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_LOG_OUT, value);
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
         LogUtil.Log("QuitGame!!!SDKManager!");
         if (_platformSender == null)
         {
-            MessageDispatcher.SendMessage(null, "SDK_CALL_BACK_QUIT_GAME", null);
+            MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_QUIT_GAME, null);
         }
         else
         {
@@ -211,7 +211,7 @@ public class SDKManager : SingletonBehaviour<SDKManager>
     private void QuitGameCallback(string value)
     {
         LogUtil.Log("接收到安卓端退出游戏回调消息,value = " + value);
-        MessageDispatcher.SendMessage(null, "SDK_CALL_BACK_QUIT_GAME", value);
+        MessageDispatcher.SendMessage(null, DispatcherName.SDK_CALL_BACK_QUIT_GAME, value);
     }
 
     /// <summary>

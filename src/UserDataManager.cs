@@ -106,7 +106,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         // Being dirty, the replaced profile is written on the next tick, and listeners are told to
         // redraw.
         _userDataDirty = true;
-        MessageDispatcher.SendMessage("REFRESH_WINDOW");
+        MessageDispatcher.SendMessage(DispatcherName.REFRESH_WINDOW);
     }
 
     private bool CheckExistLocalArchive()
@@ -121,7 +121,7 @@ public class UserDataManager : SingletonBehaviour<UserDataManager>
         this.UserData = new UserData();
         this.UserData.SetDefaultData();
         this.UserData.UserId = string.IsNullOrEmpty(userId) ? this.UserData.UserId : userId;
-        MessageDispatcher.SendMessage("CREATE_NEW_USER_DATA");
+        MessageDispatcher.SendMessage(DispatcherName.CREATE_NEW_USER_DATA);
         _userDataDirty = true;
     }
 
