@@ -40,7 +40,7 @@ public abstract class UIBase : MonoBehaviour
 
     protected virtual bool IsShowGold
     {
-        get { return false;; }
+        get { return false; }
     }
 
     protected virtual GameObject PlayLeftTopCornerAnimationObj
@@ -75,17 +75,17 @@ public abstract class UIBase : MonoBehaviour
 
     protected virtual bool IsShowShade
     {
-        get { return false;; }
+        get { return false; }
     }
 
     protected virtual bool IsPlayShadeInAnimation
     {
-        get { return false;; }
+        get { return false; }
     }
 
     protected virtual bool IsPlayShadeOutAnimation
     {
-        get { return false;; }
+        get { return false; }
     }
 
     protected virtual float ShadeAlpha
