@@ -63,7 +63,7 @@ public class Permanent_Loading : SingletonWindow<Permanent_Loading>, ISingletonW
         };
 
         var d2 = 1.0f - d;
-        DOVirtual.DelayedCall(0.5f, () =>
+        DOVirtual.DelayedCall(d, () =>
         {
             var p3 = Sld_Progress.value;
             DOTween.To(() => p3, (f => p3 = f), 1.0f, d2).SetTarget(this).onUpdate = () =>
